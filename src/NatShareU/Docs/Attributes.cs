@@ -1,0 +1,20 @@
+using System;
+
+namespace NatShareU.Docs {
+
+    /// <summary>
+    /// Constructor arguments are discarded; these attributes only tag code and carry no data.
+    /// </summary>
+    public sealed class DocAttribute : Attribute {
+        public DocAttribute (string descriptionKey) { }
+        public DocAttribute (string summaryKey, string descriptionKey) { }
+    }
+
+	public sealed class CodeAttribute : Attribute {
+		public CodeAttribute (string key) { }
+	}
+
+    public sealed class RefAttribute : Attribute {
+        public RefAttribute (params string[] keys) { }
+    }
+}
