@@ -1,4 +1,4 @@
-using Strobotnik.GUA;
+using Analytics = Strobotnik.GUA.Analytics;
 using System;
 using System.Collections.Generic;
 using UnityEngine;

@@ -67,6 +67,7 @@ public class GameManager : MonoBehaviour {
         dbController = GetComponent<DatabaseController>();
 
         CheckDatabaseExists();
+        UpdateCounters();
         // The first database event is treated as the bee count event, so events must not be empty.
         beeCountEvent = db.events[0];
         // The event state is rechecked every 60 seconds. Listeners are notified every time, even
@@ -81,7 +82,6 @@ public class GameManager : MonoBehaviour {
         if (PlayerPrefs.HasKey(PLAYERPREFS_KEY_VIDEOSSHOWN)) {
             videosShown = Utils.StringToDictionary(PlayerPrefs.GetString(PLAYERPREFS_KEY_VIDEOSSHOWN));
         }
-        UpdateCounters();
     }
 
     public void CheckForEvent() {

@@ -1,4 +1,4 @@
-using Strobotnik.GUA;
+using Analytics = Strobotnik.GUA.Analytics;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public static class BeeCountScene
+{
+    public static void Build()
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public static class ExpeditionsScene
+{
+    public static void Build()
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public static class InsectlabScene
+{
+    public static void Build()
+    {
+    }
+}

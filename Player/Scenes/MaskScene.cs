@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public static class MaskScene
+{
+    public static void Build()
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public static class ScanScene
+{
+    public static void Build()
+    {
+    }
+}
