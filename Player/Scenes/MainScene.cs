@@ -34,10 +34,10 @@ public static class MainScene
         scroll.smallSignText = Make.Text("SmallSign", scroll.signs.transform);
         scroll.beeCountWidget = Make.Inactive("BeeCountWidget", canvas);
         EventGUIManager countdown = scroll.beeCountWidget.AddComponent<EventGUIManager>();
-        countdown.days = Number("Days", scroll.beeCountWidget.transform);
-        countdown.hours = Number("Hours", scroll.beeCountWidget.transform);
-        countdown.minutes = Number("Minutes", scroll.beeCountWidget.transform);
-        countdown.seconds = Number("Seconds", scroll.beeCountWidget.transform);
+        countdown.days = Number("Days", scroll.beeCountWidget.transform, "Dagen");
+        countdown.hours = Number("Hours", scroll.beeCountWidget.transform, "Uur");
+        countdown.minutes = Number("Minutes", scroll.beeCountWidget.transform, "Min");
+        countdown.seconds = Number("Seconds", scroll.beeCountWidget.transform, "Sec");
 
         gui.profilePicture = Make.Add<Image>("ProfilePicture", canvas);
         Make.Button("ProfileButton", gui.profilePicture.transform, gui.GoToProfileScene);
@@ -46,10 +46,10 @@ public static class MainScene
         Make.Button("AboutButton", canvas, gui.GoToAboutScene);
     }
 
-    static Text Number(string name, Transform parent)
+    static Text Number(string name, Transform parent, string label)
     {
         Text number = Make.Text(name, parent, "0");
-        Make.Text("Label", number.transform);
+        Make.Text("Label", number.transform, label);
         return number;
     }
 }

@@ -35,7 +35,7 @@ namespace UnityEngine {
         public static int width => 1080;
         public static int height => 1920;
         public static float dpi => 420;
-        public static ScreenOrientation orientation { get; set; } = ScreenOrientation.Portrait;
+        public static ScreenOrientation orientation => ScreenOrientation.Portrait;
     }
 
     public static class SystemInfo {

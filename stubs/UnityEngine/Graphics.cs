@@ -84,7 +84,6 @@ namespace UnityEngine {
     }
 
     public class Camera : Behaviour {
-        public static Camera main { get { var go = GameObject.FindWithTag("MainCamera"); return go == null ? null : go.GetComponent<Camera>(); } }
         public RenderTexture targetTexture;
         public float fieldOfView = 60, orthographicSize = 5;
         public Rect rect = new Rect(0, 0, 1, 1);
@@ -100,10 +99,9 @@ namespace UnityEngine {
 
     // Keeps the values set on it.
     public class Material : Object {
-        readonly Dictionary<string, object> values = new();
+        Dictionary<string, object> values = new();
         public Shader shader;
         public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source) { shader = source.shader; values = new(source.values); }
         public Texture mainTexture { get => values.TryGetValue("_MainTex", out var v) ? (Texture)v : null; set => values["_MainTex"] = value; }
         public Color color { get => values.TryGetValue("_Color", out var v) ? (Color)v : Color.white; set => values["_Color"] = value; }
         public void SetFloat(string name, float value) { values[name] = value; }
@@ -137,11 +135,10 @@ namespace UnityEngine {
     // An asset: its length follows from the sample count and rate.
     public class AudioClip : Object {
         public int samples { get; private set; }
-        public int channels { get; private set; }
         public int frequency { get; private set; }
         public float length => frequency > 0 ? (float)samples / frequency : 0;
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream) =>
-            new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+            new AudioClip { name = name, samples = lengthSamples, frequency = frequency };
         // From a RIFF WAVE file's "fmt " and "data" chunks.
         internal static AudioClip FromWav(byte[] b) {
             int channels = 1, rate = 0, bits = 16, size = 0;

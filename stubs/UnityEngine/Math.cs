@@ -34,6 +34,7 @@ namespace UnityEngine {
         public static Vector3 operator /(Vector3 a, float d) => a * (1 / d);
         public static bool operator ==(Vector3 a, Vector3 b) => (a - b).sqrMagnitude < 1e-10f;
         public static bool operator !=(Vector3 a, Vector3 b) => !(a == b);
+        public override string ToString() => $"({x:F1}, {y:F1}, {z:F1})";
     }
 
     public struct Vector4 {

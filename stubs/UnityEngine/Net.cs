@@ -5,48 +5,38 @@ using System.IO;
 namespace UnityEngine {
     // Reads the file at once.
     public class WWW : CustomYieldInstruction {
-        public byte[] bytes { get; }
+        public byte[] bytes { get; } = new byte[0];
         public string error { get; }
-        public bool isDone => true;
         public override bool keepWaiting => false;
         public WWW(string url) {
-            string path = url.StartsWith("file://") ? url.Substring(7) : url;
+            string path = url.Replace("file://", "");
             if (File.Exists(path)) bytes = File.ReadAllBytes(path);
-            else { bytes = new byte[0]; error = "Couldn't open file " + path; }
+            else error = "Couldn't open file " + path;
         }
     }
 }
 
 namespace UnityEngine.Networking {
-    public class UnityWebRequestAsyncOperation : AsyncOperation {
-        public UnityWebRequest webRequest { get; internal set; }
+    public class UnityWebRequestAsyncOperation : AsyncOperation { }
+
+    public class DownloadHandlerTexture {
+        public static Texture2D GetContent(UnityWebRequest www) => www.texture;
     }
 
-    public class DownloadHandler {
-        public byte[] data { get; internal set; }
-    }
-
-    public class DownloadHandlerTexture : DownloadHandler {
-        public Texture2D texture { get; internal set; }
-        public static Texture2D GetContent(UnityWebRequest www) => ((DownloadHandlerTexture)www.downloadHandler).texture;
-    }
-
-    // The file is read (and a texture decoded) at the start of the next frame.
+    // The file is read and decoded at the start of the next frame.
     public class UnityWebRequest : IDisposable {
-        public string url;
-        public DownloadHandler downloadHandler;
+        string url;
+        internal Texture2D texture;
         public bool isNetworkError { get; private set; }
         public bool isHttpError => false;
         public string error { get; private set; }
+        internal UnityWebRequest(string url) { this.url = url; }
         public UnityWebRequestAsyncOperation SendWebRequest() {
-            var op = new UnityWebRequestAsyncOperation { webRequest = this };
+            var op = new UnityWebRequestAsyncOperation();
             Engine.NextFrame(() => {
-                string path = url.StartsWith("file://") ? url.Substring(7) : url;
+                string path = url.Replace("file://", "");
                 if (!File.Exists(path)) { isNetworkError = true; error = "Cannot connect to destination host"; }
-                else {
-                    downloadHandler.data = File.ReadAllBytes(path);
-                    if (downloadHandler is DownloadHandlerTexture h) { h.texture = new Texture2D(2, 2); h.texture.LoadImage(h.data); }
-                }
+                else { texture = new Texture2D(2, 2); texture.LoadImage(File.ReadAllBytes(path)); }
                 op.Complete();
             });
             return op;
@@ -55,6 +45,6 @@ namespace UnityEngine.Networking {
     }
 
     public static class UnityWebRequestTexture {
-        public static UnityWebRequest GetTexture(string uri, bool nonReadable = false) => new UnityWebRequest { url = uri, downloadHandler = new DownloadHandlerTexture() };
+        public static UnityWebRequest GetTexture(string uri, bool nonReadable = false) => new UnityWebRequest(uri);
     }
 }

@@ -35,6 +35,7 @@ namespace Vuforia {
         public enum FocusMode { FOCUS_MODE_NORMAL, FOCUS_MODE_CONTINUOUSAUTO }
         public static readonly CameraDevice Instance = new CameraDevice();
         public FocusMode Mode { get; private set; }
+        CameraDevice() { Engine.OnReset += () => Mode = FocusMode.FOCUS_MODE_NORMAL; }
 
         public bool SetFocusMode(FocusMode mode) {
             Mode = mode;
