@@ -51,5 +51,6 @@ public class Session : IDisposable
     {
         Engine.Reset();
         Console.SetOut(console);
+        Directory.Delete(DataPath, true);
     }
 }

@@ -27,8 +27,8 @@ namespace UnityEngine {
         public override int GetHashCode() { return id; }
 
         public static bool operator ==(Object a, Object b) {
-            bool an = (object)a == null || a.destroyed, bn = (object)b == null || b.destroyed;
-            if (an || bn) return an && bn;
+            if ((object)a == null) return (object)b == null || b.destroyed;
+            if ((object)b == null) return a.destroyed;
             return ReferenceEquals(a, b);
         }
         public static bool operator !=(Object a, Object b) { return !(a == b); }
