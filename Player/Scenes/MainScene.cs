@@ -28,6 +28,9 @@ public static class MainScene
         Make.Button("Insectenverzameling", content, () => { gui.SetLastMainSceneItem(0); gui.GoToInsectlabScene(); });
         Make.Button("Insectensafari", content, () => { gui.SetLastMainSceneItem(1); gui.GoToExpeditionsScene(); });
         Make.Button("Bijentelling", content, () => { gui.SetLastMainSceneItem(2); gui.GoToBeeCountScene(); });
+        // Each item button's second listener plays the "go to" sound through the canvas's trigger.
+        SoundTriggerFromUIButton sounds = canvas.gameObject.AddComponent<SoundTriggerFromUIButton>();
+        foreach (Transform item in content) item.GetComponent<Button>().onClick.AddListener(() => sounds.PlaySound("ContinueButtonGaNaar"));
 
         scroll.signs = Make.Object("Signs", canvas);
         scroll.bigSignText = Make.Text("BigSign", scroll.signs.transform);
