@@ -31,19 +31,20 @@ public class SoundTests
     }
 
     [Fact]
-    public void TheMenuAmbienceLoopsUntilStoppedThenFadesOutAndGoes()
+    public void TheSafariAmbienceLoopsUntilTheScreenStopsItThenFadesOutAndGoes()
     {
         using Session s = new Session().Start();
         ToMenu(s);
-        Assert.Equal(1, Count(s.Run("wait 2", "click AboutButton", "click BackButton", "show"), "2D_Sound_MainMenuAmbience_MainMenuAmbience"));
-        AudioSource source = s.Find<AudioSource>("2D_Sound_MainMenuAmbience_MainMenuAmbience");
+        string shown = s.Run("click Insectensafari", "click OnboardingContinueButton", "wait 2", "show");
+        Assert.Equal(1, Count(shown, "2D_Sound_SafariMenuAmbience_SafariMenuAmbience"));
+        AudioSource source = s.Find<AudioSource>("2D_Sound_SafariMenuAmbience_SafariMenuAmbience");
         Assert.True(source.isPlaying && source.loop);
 
-        s.Find<MainSceneGUIManager>("MainCanvas").StopSoundMainAmbience();
-        Assert.False(SoundManager.instance.IsSoundPlaying("MainMenuAmbience"));
-        Assert.Equal(1, Count(s.Run("wait 0.5", "show"), "2D_Sound_MainMenuAmbience_MainMenuAmbience"));
+        s.Run("click BackToMenuButton", "wait 0.4");
+        Assert.False(SoundManager.instance.IsSoundPlaying("SafariMenuAmbience"));
+        Assert.Equal(1, Count(s.Show(), "2D_Sound_SafariMenuAmbience_SafariMenuAmbience"));
         Assert.InRange(source.volume, 0.01f, 0.3f);
-        Assert.Equal(0, Count(s.Run("wait 1.6", "show"), "2D_Sound_MainMenuAmbience_MainMenuAmbience"));
+        Assert.Equal(0, Count(s.Run("wait 1.6", "show"), "2D_Sound_SafariMenuAmbience_SafariMenuAmbience"));
     }
 
     [Fact]
@@ -103,16 +104,15 @@ public class SoundTests
         Assert.Equal(1, Count(ToMenu(s), "Music_MainMenu_MainMenu"));
         Assert.Equal(1, Count(s.Run("click AboutButton", "click BackButton", "wait 1", "show"), "Music_MainMenu_MainMenu"));
 
-        // Once the theme has faded in, the video music stops it (a stop during the fade-in is slower).
-        MainSceneGUIManager gui = s.Find<MainSceneGUIManager>("MainCanvas");
-        gui.PlayMusicFreek();
-        string shown = s.Run("wait 2.2", "show");
+        // The safaris' first visit plays the video music (a stop during the theme's fade-in is slower).
+        string shown = s.Run("click Insectensafari", "wait 2", "show");
+        Assert.Contains("Scene: ExpeditionsScene", shown);
         Assert.Equal(1, Count(shown, "Music_FreekVideo_FreekVideo"));
         Assert.Equal(0, Count(shown, "Music_MainMenu_MainMenu"));
         Assert.Equal(0, Count(shown, "2D_Sound_MainMenuAmbience_MainMenuAmbience"));
 
-        gui.StopMusicFreek();
-        shown = s.Run("click AboutButton", "click BackButton", "wait 1", "show");
+        shown = s.Run("click OnboardingContinueButton", "click BackToMenuButton", "wait 1", "show");
+        Assert.Contains("Scene: MainScene", shown);
         Assert.Equal(0, Count(shown, "Music_FreekVideo_FreekVideo"));
         Assert.Equal(1, Count(shown, "Music_MainMenu_MainMenu"));
         Assert.Equal(1, Count(shown, "2D_Sound_MainMenuAmbience_MainMenuAmbience"));
