@@ -75,7 +75,7 @@ public class InsectPlaatjesGenerator : MonoBehaviour
         cardTextRight.text = imgNumber + ".2";
 
         // grab category
-        string imgCategory = Regex.Match(imgName, @"(?<=\_).+?(?=\_)", RegexOptions.RightToLeft).Value;
+        string imgCategory = Regex.Match(imgName, @"(?<=_).+?(?=_)", RegexOptions.RightToLeft).Value;
         cardCover = cardClone.transform.Find("PlaatjeCover").GetComponent<Image>();
         cardCover.sprite = Resources.Load<Sprite>("Categories/" + imgCategory);
 
@@ -86,7 +86,7 @@ public class InsectPlaatjesGenerator : MonoBehaviour
         cardCoverTextRight.text = imgNumber + ".2";
 
         // grab insectname
-        string imgInsectName = Regex.Match(imgName, @"([^\_]+)$", RegexOptions.RightToLeft).Value;
+        string imgInsectName = Regex.Match(imgName, @"([^_]+)$", RegexOptions.RightToLeft).Value;
         cardClone.transform.Find("InsectName").GetComponent<Text>().text = imgInsectName.ToUpper();
 
         // Also set the status class
