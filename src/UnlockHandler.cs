@@ -9,13 +9,13 @@ public class UnlockHandler : MonoBehaviour
     public Text insectName;
 
     /// <summary>
-    /// Both halves show the same card sprite from Resources/Cards. Enabling the animator starts the
-    /// unlock animation.
+    /// Both halves show the same card sprite, loaded from Resources/Cards by the file name in
+    /// imgPath. Enabling the animator starts the unlock animation.
     /// </summary>
     public void SetInsectAndStart(Insect insect)
     {
-        leftImage.sprite = Resources.Load<Sprite>("Cards/" + insect.imgPath);
-        rightImage.sprite = Resources.Load<Sprite>("Cards/" + insect.imgPath);
+        leftImage.sprite = Resources.Load<Sprite>("Cards/" + System.IO.Path.GetFileNameWithoutExtension(insect.imgPath));
+        rightImage.sprite = Resources.Load<Sprite>("Cards/" + System.IO.Path.GetFileNameWithoutExtension(insect.imgPath));
         insectName.text = insect.name;
         animator.enabled = true;
     }
