@@ -95,7 +95,7 @@ public static class ScanScene
         // brings the second voice over. Card 3: scale and the beetle mask.
         InsectController one = Target(1, manager, 5, 15, "Idle", "SpecialMove");
         one.scaleFlag = one.specialMoveAnimationFlag = one.slowMotionFlag = true;
-        InsectController two = Target(2, manager, 3, 10, "Idle", "SpecialMove", "TakeOff", "Moving");
+        InsectController two = Target(2, manager, 3, 10, "Idle", "SpecialMove", "JoystickTakeOff", "JoystickMoving");
         two.joystickWalkFlag = two.specialMoveAnimationFlag = two.secondVoiceOverAfterSpecialMove = true;
         InsectController three = Target(3, manager, 4, 12, "Idle");
         three.scaleFlag = three.maskFlag = true;
@@ -115,7 +115,7 @@ public static class ScanScene
     }
 
     // An image target "00<n>_Insect<n>" whose first child is its insect (hidden until tracked),
-    // with voice overs VO_Insect<n>_1 and _2 and the sounds Insect<n><kind> on its sound target.
+    // with voice overs VO_Insect<n>_1 and _2 and the sounds Insect<n>_<kind> on its sound target.
     static InsectController Target(int n, ScanSceneManager manager, int firstVoiceOver, int secondVoiceOver, params string[] sounds)
     {
         GameObject target = Make.Object("00" + n + "_Insect" + n);
@@ -131,8 +131,8 @@ public static class ScanScene
             // The insect's container field only carries the event name; SoundManager loads the
             // container by that name.
             Sound sound = ScriptableObject.CreateInstance<Sound>();
-            sound.name = sound.eventName = "Insect" + n + kind;
-            Make.Set(controller, "insectSound" + (kind == "TakeOff" || kind == "Moving" ? "Joystick" : "") + kind, sound);
+            sound.name = sound.eventName = "Insect" + n + "_" + kind;
+            Make.Set(controller, "insectSound" + kind, sound);
         }
 
         Animator animator = Make.Add<Animator>("Model", insect.transform);
