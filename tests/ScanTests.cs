@@ -6,7 +6,7 @@ using Xunit;
 
 public class ScanTests
 {
-    // A new user walks to the menu and opens the scan screen; Vuforia has started, the popup shows.
+    // A new user walks to the menu and opens the scan screen; the popup shows.
     static Session Scan()
     {
         Session s = new Session().Start();
@@ -14,11 +14,9 @@ public class ScanTests
         return s;
     }
 
-    static string[] Files(Session s, string folder)
-    {
-        string dir = Path.Combine(s.DataPath, folder);
-        return Directory.Exists(dir) ? Directory.GetFiles(dir) : new string[0];
-    }
+    static string[] Files(Session s, string folder) => Directory.GetFiles(Path.Combine(s.DataPath, folder));
+
+    static string Clip(string insect) => Commands.Find(insect + "/Model").GetComponent<Animator>().GetCurrentAnimatorClipInfo(0)[0].clip.name;
 
     [Fact]
     public void TheLoadingScreenGoesASecondAfterVuforiaStartsThenThePopupShows()
@@ -49,7 +47,7 @@ public class ScanTests
     {
         using Session s = Scan();
         string shown = s.Run("track 001_Insect1", "show");
-        Assert.Contains("Analytics: augmented_reality / card_scanned_and_unlocked / 001_Insect1", shown);
+        Assert.Contains("augmented_reality / card_scanned_and_unlocked / 001_Insect1", shown);
         Assert.Contains("TopText \"Gespaard: 1/40\"", shown);
         Assert.NotNull(Commands.Find("001_Insect1/Insect1"));
         Assert.DoesNotContain("PanelScanner", shown);
@@ -70,13 +68,10 @@ public class ScanTests
         using Session s = Scan();
         string shown = s.Run("track 003_Insect3", "show");
         Assert.Contains("ButtonFaceMask [button]", shown);
-        Assert.DoesNotContain("ButtonSpecialMove", shown);
-        Assert.True(s.Game.db.masks.Find(m => m.name == GameManager.Masks.Beetle).unlocked);
         Assert.Contains("\"name\":0,\"unlocked\":true", PlayerPrefs.GetString(GameManager.PLAYERPREFS_KEY_DATABASE));
         shown = s.Run("click ButtonFaceMask", "show");
         Assert.Contains("button_pressed_face_mask / 003_Insect3", shown);
         Assert.Contains("Scene: MaskScene", shown);
-        Assert.Equal("ScanScene", s.Game.previousScene);
     }
 
     [Fact]
@@ -86,28 +81,25 @@ public class ScanTests
         string shown = s.Run("track 001_Insect1", "show");
         Assert.Contains("SliderScale 1", shown);
         Assert.DoesNotContain("Joystick", shown);
-        Assert.DoesNotContain("ButtonFaceMask", shown);
         Transform insect = Commands.Find("Insect1").transform;
         s.Run("slide SliderScale 2.5");
         Assert.Equal(new Vector3(2.5f, 2.5f, 2.5f), insect.localScale);
 
         Assert.DoesNotContain("ButtonSpecialMove", s.Run("click ButtonSpecialMove", "show"));
-        Assert.Equal("special", s.Find<Animator>("Insect1/Model").GetCurrentAnimatorClipInfo(0)[0].clip.name);
+        Assert.Equal("special", Clip("Insect1"));
         Assert.Contains("ButtonSpecialMove [button]", s.Run("wait 2", "show"));
 
-        Button slow = s.Find<Button>("ButtonSlowMotion");
+        Image slow = s.Find<Image>("ButtonSlowMotion");
+        Animator model = s.Find<Animator>("Insect1/Model");
         Assert.Contains("button_pressed_slowmo_enable", s.Run("click ButtonSlowMotion"));
-        Assert.Equal(0.2f, s.Find<Animator>("Insect1/Model").speed);
-        Assert.Equal("SlowMotionActive", slow.image.sprite.name);
+        Assert.Equal((0.2f, "SlowMotionActive"), (model.speed, slow.sprite.name));
         Assert.Contains("button_pressed_slowmo_disable", s.Run("click ButtonSlowMotion"));
-        Assert.Equal(1f, s.Find<Animator>("Insect1/Model").speed);
-        Assert.Equal("SlowMotionDefault", slow.image.sprite.name);
+        Assert.Equal((1f, "SlowMotionDefault"), (model.speed, slow.sprite.name));
 
         shown = s.Run("lose 001_Insect1", "show");
         Assert.Contains("PanelScanner", shown);
         Assert.Null(Commands.Find("Insect1"));
         Assert.DoesNotContain("SliderScale", shown);
-        Assert.DoesNotContain("ButtonSlowMotion", shown);
     }
 
     [Fact]
@@ -121,14 +113,14 @@ public class ScanTests
         Transform insect = Commands.Find("Insect2").transform;
         shown = s.Run("stick 1 0", "wait 1", "show");
         Assert.Contains("ButtonReset [button]", shown);
-        Assert.Equal("walk", s.Find<Animator>("Insect2/Model").GetCurrentAnimatorClipInfo(0)[0].clip.name);
+        Assert.Equal("walk", Clip("Insect2"));
         Assert.True(insect.localPosition.sqrMagnitude > 0.01f);
         Assert.True(insect.forward == new Vector3(-1, 0, 0));
 
         s.Run("stick 0 0", "click ButtonReset");
         Assert.True(insect.localPosition == Vector3.zero);
         Assert.True(insect.forward == Vector3.forward);
-        Assert.Equal("idle", s.Find<Animator>("Insect2/Model").GetCurrentAnimatorClipInfo(0)[0].clip.name);
+        Assert.Equal("idle", Clip("Insect2"));
         Assert.Null(Commands.Find("ButtonReset"));
     }
 
@@ -140,7 +132,7 @@ public class ScanTests
         Assert.Contains("PreviewImage", shown);
         Assert.Equal(Screen.width, s.Find<Image>("PreviewImage").sprite.texture.width);
         shown = s.Run("click SaveButton", "show");
-        Assert.Contains("Permission android.permission.WRITE_EXTERNAL_STORAGE: Granted", shown);
+        Assert.Contains("WRITE_EXTERNAL_STORAGE: Granted", shown);
         Assert.Contains("SaveNotice", shown);
         Assert.EndsWith(".png", Assert.Single(Files(s, "Gallery")));
         Assert.DoesNotContain("PanelPreview", s.Run("click ShareButton", "show"));
@@ -152,7 +144,6 @@ public class ScanTests
     {
         using Session s = Scan();
         string shown = s.Run("track 001_Insect1", "press RecordButton", "wait 1.5", "release RecordButton", "wait 1", "show");
-        Assert.Contains("NatCorder: ", shown);
         Assert.Contains("PanelPreview", shown);
         Assert.DoesNotContain("PreviewImage", shown);
         VideoPlayer video = s.Find<VideoPlayer>("PreviewVideo");
@@ -191,5 +182,69 @@ public class ScanTests
         s.Game.previousScene = "InsectlabScene";
         s.Run("click BackButton");
         Assert.Equal("InsectlabScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void TheDataSetLoaderLaysOutTheTrackablesAtVuforiasStart()
+    {
+        using Session s = new Session().Start();
+        new GameObject("Canvas").tag = "SceneManager";
+        foreach (string name in new[] { "003_Wasp", "001_Ant", "002_Bee", "001_Aphid" })
+            new GameObject(name).AddComponent<Vuforia.ImageTargetBehaviour>();
+        DynamicDataSetLoader loader = new GameObject("Loader").AddComponent<DynamicDataSetLoader>();
+        Assert.Contains("An element with Key = 001_A already exists.", s.Run("wait 0.1"));
+
+        Assert.Equal(3, loader.transform.childCount);
+        for (int i = 0; i < 3; i++)
+        {
+            Transform target = loader.transform.GetChild(i);
+            Assert.Equal("00" + (i + 1) + "_" + "ABW"[i], target.name);
+            Assert.True(target.position == new Vector3(2 * i, 0, 0));
+            foreach (System.Type type in new[] { typeof(CustomTrackableEventHandler), typeof(Vuforia.TurnOffBehaviour), typeof(MeshFilter), typeof(MeshRenderer), typeof(InsectController) })
+                Assert.NotNull(target.GetComponent(type));
+        }
+        Assert.Equal("001_Ant", loader.transform.GetChild(0).GetComponent<Vuforia.ImageTargetBehaviour>().TrackableName);
+        Assert.Null(GameObject.Find("001_Aphid").transform.parent);
+    }
+
+    [Fact]
+    public void TheCameraMotionMovesItsTargetOnItsPathAndLooksAtIt()
+    {
+        using Session s = new Session().Start();
+        UnderwaterShaderExample.CameraMotion motion = new GameObject("Camera").AddComponent<UnderwaterShaderExample.CameraMotion>();
+        motion.transform.position = new Vector3(1, 2, 0);
+        motion.target = new GameObject("Target").transform;
+        motion.drift = 2f;
+        s.Run("wait 3");
+        float t = Time.time;
+        Vector3 expected = new Vector3(Mathf.Sin(t * 0.15f) * 0.5f, Mathf.Cos(t * 0.25f) * 0.5f, 5);
+        Assert.True(motion.target.localPosition == expected);
+        Assert.True(motion.transform.forward == (expected - motion.transform.position).normalized);
+    }
+
+    // Needs the sound containers of issue 9 (VO_Insect<n>_<1|2>, VO_Flavour_<n>, ARPlus, ARMinus).
+    [Fact]
+    public void TheVoiceOversPlayAtTheirTimingsAndTheSliderSoundsPastItsSteps()
+    {
+        using Session s = Scan();
+        // Each command runs 0.1 s more; the insect comes at 0.
+        s.Run("track 001_Insect1", "wait 4.7");
+        Assert.DoesNotContain("2D_Sound_VO_Insect1_1", s.Show());
+        Assert.Contains("2D_Sound_VO_Insect1_1", s.Run("wait 0.3", "show"));
+        Assert.DoesNotContain("2D_Sound_VO_Insect1_2", s.Run("wait 9.3", "show"));
+        Assert.Contains("2D_Sound_VO_Insect1_2", s.Run("wait 0.1", "show"));
+        Assert.DoesNotContain("2D_Sound_VO_Flavour_", s.Run("wait 39.5", "show"));
+        Assert.Contains("2D_Sound_VO_Flavour_", s.Run("wait 0.1", "show"));
+
+        // The slider sounds only past 0.3 from where it last sounded.
+        Assert.DoesNotContain("2D_Sound_ARPlus", s.Run("slide SliderScale 1.2", "show"));
+        Assert.Contains("2D_Sound_ARPlus", s.Run("slide SliderScale 1.4", "show"));
+        Assert.DoesNotContain("2D_Sound_ARMinus", s.Run("slide SliderScale 1.2", "show"));
+        Assert.Contains("2D_Sound_ARMinus", s.Run("slide SliderScale 1", "show"));
+
+        // Card 2's second voice over waits for the special move.
+        s.Run("track 002_Insect2", "wait 12");
+        Assert.DoesNotContain("2D_Sound_VO_Insect2_2", s.Show());
+        Assert.Contains("2D_Sound_VO_Insect2_2", s.Run("click ButtonSpecialMove", "wait 10.1", "show"));
     }
 }

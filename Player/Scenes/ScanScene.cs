@@ -127,13 +127,7 @@ public static class ScanScene
         controller.voiceOverTimings = new[] { firstVoiceOver, secondVoiceOver };
         controller.insectSoundTargetTransform = Make.Object("SoundTarget", insect.transform).transform;
         foreach (string kind in sounds)
-        {
-            // The insect's container field only carries the event name; SoundManager loads the
-            // container by that name.
-            Sound sound = ScriptableObject.CreateInstance<Sound>();
-            sound.name = sound.eventName = "Insect" + n + "_" + kind;
-            Make.Set(controller, "insectSound" + kind, sound);
-        }
+            Make.Set(controller, "insectSound" + kind, Resources.Load<Sound>("Audio/Containers/Sound/SFX/Insects/Insect" + n + "_" + kind));
 
         Animator animator = Make.Add<Animator>("Model", insect.transform);
         animator.AddState("Idle", "idle", 2f, ScriptableObject.CreateInstance<IdleStateMachineBehaviour>());
