@@ -178,10 +178,8 @@ public class ScanTests
     {
         using Session s = Scan();
         Assert.Contains("Scene: MainScene", s.Run("click BackButton", "show"));
-        s.Run("click ScanButton", "wait 2");
-        s.Game.previousScene = "InsectlabScene";
-        s.Run("click BackButton");
-        Assert.Equal("InsectlabScene", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+        s.Run("click Insectenverzameling", "click ScanButton", "wait 2");
+        Assert.Contains("Scene: InsectlabScene", s.Run("click BackButton", "show"));
     }
 
     [Fact]
@@ -222,7 +220,6 @@ public class ScanTests
         Assert.True(motion.transform.forward == (expected - motion.transform.position).normalized);
     }
 
-    // Needs the sound containers of issue 9 (VO_Insect<n>_<1|2>, VO_Flavour_<n>, ARPlus, ARMinus).
     [Fact]
     public void TheVoiceOversPlayAtTheirTimingsAndTheSliderSoundsPastItsSteps()
     {
