@@ -121,10 +121,13 @@ public class ExpeditionsTests
     {
         using Session s = Safaris();
         s.Run("click HuisSafari", "click IntroContinueButton", "click AddInsectButton", "click SkipPictureButton");
-        Assert.Contains("NameInsectPanel", s.Run("click NameContinueButton", "show"));
+        string empty = s.Run("click NameContinueButton", "show");
+        Assert.Contains("NameInsectPanel", empty);
+        Assert.Contains("\n  2D_Sound_LockedButton_LockedButton\n", empty);
         s.Find<InputField>("InsectNameInput").text = " "; // the Player trims what is typed
-        string space = s.Run("click NameContinueButton", "show");
+        string space = s.Run("wait 1", "click NameContinueButton", "show"); // the first locked sound is gone
         Assert.DoesNotContain("CountInsectPanel", space);
+        Assert.Contains("\n  2D_Sound_LockedButton_LockedButton\n", space);
         s.Run("type InsectNameInput Vlieg", "click NameContinueButton");
         Assert.Contains("InsectCount \"1\"", s.Run("click MinusButton", "show"));
         Assert.Contains("InsectCount \"2\"", s.Run("click PlusButton", "click PlusButton", "click MinusButton", "show"));

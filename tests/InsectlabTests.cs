@@ -8,21 +8,23 @@ using Xunit;
 
 public class InsectlabTests
 {
-    // A new user walks through the start into the menu; the ids given are unlocked as a scan does.
-    static Session Menu(params string[] unlocked)
+    // A new user walks through the start into the menu.
+    static Session Menu()
     {
         Session s = new Session().Start();
         s.Run("click StartButton", "click AllowButton", "click SkipButton");
-        foreach (string id in unlocked) s.Game.db.cards.Find(c => c.id == id).unlocked = true;
-        s.Game.SaveDatabase();
-        s.Game.UpdateCounters();
         return s;
     }
 
-    static Session Lab(params string[] unlocked)
+    // The lab past its intro; the cards given (1 to 3) are scanned from the lab's scan button, and back.
+    static Session Lab(params int[] scanned)
     {
-        Session s = Menu(unlocked);
+        Session s = Menu();
         s.Run("click Insectenverzameling", "click ContinueButton");
+        if (scanned.Length == 0) return s;
+        s.Run("click ScanButton", "wait 2");
+        foreach (int card in scanned) s.Run("track 00" + card + "_Insect" + card);
+        s.Run("click BackButton");
         return s;
     }
 
@@ -42,11 +44,14 @@ public class InsectlabTests
     public void FirstVisitPlaysTheIntroWithFreekMusicUntilContinuedAndRemembersIt()
     {
         using Session s = Menu();
-        s.Run("click Insectenverzameling", "wait 1");
+        // A second in the menu first: the start screen stops the video music twice, and the later fade-out
+        // removes whichever track of that name is there when it ends.
+        s.Run("wait 1", "click Insectenverzameling", "wait 1");
         VideoPlayer video = s.Find<VideoPlayer>("PanelOnboarding/OnboardingVideo");
         Assert.True(video.isPlaying);
         Assert.True(Active("PanelOnboarding/VideoImage"));
         Assert.False(s.Game.mainMusicIsPlaying);
+        Assert.Contains("\n  Music_FreekVideo_FreekVideo\n", s.Show());
 
         s.Run("click ContinueButton");
         Assert.False(Active("PanelOnboarding"));
@@ -65,10 +70,7 @@ public class InsectlabTests
         using Session s = Menu();
         s.Run("click Insectenverzameling", "click ScanButton");
         Assert.Equal("InsectlabScene", s.Game.previousScene);
-        // What the scan screen's back button does: GUIManager records the scene it leaves.
-        s.Game.previousScene = "ScanScene";
-        UnityEngine.Object.FindObjectOfType<SceneController>().GoToInsectlabScene();
-        s.Run("wait 1");
+        s.Run("wait 2", "click BackButton");
         Assert.True(Active("InsectlabCanvas/TopText"));
         Assert.False(Active("PanelOnboarding"));
     }
@@ -86,19 +88,21 @@ public class InsectlabTests
     [Fact]
     public void RowsFollowTheDatabaseAndUnlockedCardsLoseTheirCover()
     {
-        using Session s = Lab("1", "6", "10");
+        using Session s = Lab(1, 2, 3);
         Assert.Contains("TopText \"Gespaard: 3 / 40\"", s.Show());
         Transform rows = Commands.Find("CategoryRows").transform;
-        string[] expected = { "IN HUIS   1/4", "TUIN & BALKON   1/4", "AKKER   1/4", "BOOMGAARD   0/4", "IN DE KAS   0/4",
+        string[] expected = { "IN HUIS   3/4", "TUIN & BALKON   0/4", "AKKER   0/4", "BOOMGAARD   0/4", "IN DE KAS   0/4",
             "SLOOT   0/4", "BOS & HEI   0/4", "BUITENLAND   0/4", "ZELDZAAM   0/4", "NEPINSECTEN   0/4" };
         Assert.Equal(expected, rows.Cast<Transform>().Select(r => r.Find("Title").GetComponent<Text>().text));
         Transform akker = rows.GetChild(2).Find("CategoryViewport/CategoryCards");
         Assert.Equal(new[] { "9_akker_Insect 9", "10_akker_Insect 10", "11_akker_Insect 11", "12_akker_Insect 12" },
             akker.Cast<Transform>().Select(c => c.Find("Image").GetComponent<Image>().sprite.name));
-        Assert.Equal(new[] { true, false, true, true }, akker.Cast<Transform>().Select(c => c.Find("Cover").gameObject.activeSelf));
+        Func<int, bool[]> covers = r => rows.GetChild(r).Find("CategoryViewport/CategoryCards").Cast<Transform>().Select(c => c.Find("Cover").gameObject.activeSelf).ToArray();
+        Assert.Equal(new[] { false, false, false, true }, covers(0));
+        Assert.Equal(new[] { true, true, true, true }, covers(2));
         Transform plaatjes = Content("CardCarousel");
-        Assert.False(plaatjes.GetChild(5).Find("PlaatjeCover").gameObject.activeSelf);
-        Assert.True(plaatjes.GetChild(6).Find("PlaatjeCover").gameObject.activeSelf);
+        Assert.False(plaatjes.GetChild(2).Find("PlaatjeCover").gameObject.activeSelf);
+        Assert.True(plaatjes.GetChild(3).Find("PlaatjeCover").gameObject.activeSelf);
     }
 
     [Fact]
@@ -126,7 +130,7 @@ public class InsectlabTests
     [Fact]
     public void SharingTheMissingCardsCapturesTheListAndClosingRemovesIt()
     {
-        using Session s = Lab("1", "6", "10");
+        using Session s = Lab(1, 3);
         s.Run("click MissingCardsButton");
         Assert.True(Active("PopupMissingCards"));
         string shared = s.Run("click ShareButton", "wait 0.5");
@@ -138,7 +142,7 @@ public class InsectlabTests
         Assert.True(Active("BackButton"));
 
         Transform tiles = Commands.Find("MissingCardsContainer").transform;
-        Assert.Equal(37, tiles.childCount);
+        Assert.Equal(38, tiles.childCount);
         Assert.Equal("2.1\n2.2", tiles.GetChild(0).GetComponentInChildren<Text>().text);
         Assert.Equal("8.1\n8.2", tiles.GetChild(5).GetComponentInChildren<Text>().text);
         Assert.Equal(new Vector3(580, 0, 0), tiles.GetChild(4).localPosition);

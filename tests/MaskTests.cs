@@ -17,14 +17,11 @@ public class MaskTests
         return s;
     }
 
-    // Opens the mask screen from the menu through GUIManager.GoToMaskScene, the handler the scan
-    // screen's face-mask button calls (the scan and bee count builders are other issues').
-    static Session FromMenu()
+    // Opens the mask screen from the scan screen's face-mask button, shown for the Beetle mask insect (card 3).
+    static Session FromScan()
     {
         Session s = Profile();
-        s.Run("click SkipButton");
-        s.Find<GUIManager>("MainCanvas").GoToMaskScene();
-        s.Run("wait 1");
+        s.Run("click SkipButton", "click ScanButton", "wait 2", "track 003_Insect3", "click ButtonFaceMask", "wait 1");
         return s;
     }
 
@@ -100,7 +97,7 @@ public class MaskTests
     [Fact]
     public void TapTakesAPhotoThatIsSavedSharedOrClosed()
     {
-        using var s = FromMenu();
+        using var s = FromScan();
         string output = s.Run("press CaptureButton", "release CaptureButton");
         Assert.Contains("masks / record_picture / mask_1", output);
         Assert.True(Shown("PanelPreview/PreviewImage"));
@@ -120,7 +117,7 @@ public class MaskTests
     [Fact]
     public void HoldRecordsAVideoUntilReleaseOrTenSeconds()
     {
-        using var s = FromMenu();
+        using var s = FromScan();
         string output = s.Run("press CaptureButton", "wait 1", "release CaptureButton");
         Assert.Contains("masks / record_video / mask_1", output);
         Assert.Contains("frames written to", output);
@@ -166,10 +163,16 @@ public class MaskTests
             s.Run("click TakePictureButton", "wait 1", "click BackButton");
             Assert.Equal("ProfileScene", SceneManager.GetActiveScene().name);
         }
-        using (var s = FromMenu())
+        using (var s = FromScan())
         {
             s.Run("click BackButton");
             Assert.Equal("ScanScene", SceneManager.GetActiveScene().name);
+        }
+        using (var s = Profile())
+        {
+            s.Run("click SkipButton", "click AboutButton", "click ShowCheatsButton", "click BeeCountDuring", "click BackButton",
+                "click Bijentelling", "click ContinueButton", "click FilterButton", "wait 1", "click BackButton");
+            Assert.Equal("BeeCountScene", SceneManager.GetActiveScene().name);
         }
     }
 
