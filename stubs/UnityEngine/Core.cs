@@ -37,7 +37,6 @@ namespace UnityEngine {
         public static void Destroy(Object obj, float t = 0f) {
             if ((object)obj != null) Engine.destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + t));
         }
-        public static void DestroyImmediate(Object obj) { Engine.DestroyNow(obj); }
         public static void DontDestroyOnLoad(Object target) {
             GameObject go = target as GameObject ?? (target as Component)?.go;
             if (go != null) go.transform.root.go.MoveToScene(Engine.kept);
@@ -56,7 +55,7 @@ namespace UnityEngine {
         }
 
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-        public static Object FindObjectOfType(Type type) {
+        static Object FindObjectOfType(Type type) {
             foreach (Component c in Engine.components) {
                 if (type.IsInstanceOfType(c) && !c.destroyed && c.go.sceneData != null && c.go.activeInHierarchy) return c;
             }
@@ -72,7 +71,6 @@ namespace UnityEngine {
         public GameObject gameObject { get { return go; } }
         public Transform transform { get { return go.rt; } }
         public string tag { get { return go.tag; } set { go.tag = value; } }
-        public bool CompareTag(string t) { return go.tag == t; }
         public T GetComponent<T>() { return go.GetComponent<T>(); }
         public Component GetComponent(Type type) { return go.GetComponent(type); }
         public T[] GetComponents<T>() { return go.GetComponents<T>(); }
@@ -93,7 +91,6 @@ namespace UnityEngine {
                 }
             }
         }
-        public bool isActiveAndEnabled { get { return isEnabled && go.activeInHierarchy; } }
     }
 
     public class MonoBehaviour : Behaviour {
@@ -116,9 +113,6 @@ namespace UnityEngine {
             Engine.invokes.Add(new Engine.InvokeEntry { owner = this, method = methodName, at = Time.time + time, rate = repeatRate });
         }
         public void CancelInvoke() { Engine.invokes.RemoveAll(i => ReferenceEquals(i.owner, this)); }
-        public void CancelInvoke(string methodName) { Engine.invokes.RemoveAll(i => ReferenceEquals(i.owner, this) && i.method == methodName); }
-        public bool IsInvoking(string methodName) { return Engine.invokes.Any(i => ReferenceEquals(i.owner, this) && i.method == methodName); }
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public sealed class GameObject : Object {
@@ -127,7 +121,6 @@ namespace UnityEngine {
         internal SceneData sceneData;
         bool active = true;
         public string tag = "Untagged";
-        public int layer;
 
         public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components) {
@@ -211,8 +204,6 @@ namespace UnityEngine {
         }
     }
 
-    public enum Space { World, Self }
-
     public class Transform : Component, IEnumerable {
         internal Transform parentT;
         internal List<Transform> children = new List<Transform>();
@@ -247,26 +238,16 @@ namespace UnityEngine {
             q = Quaternion.Inverse(localRot) * q;
             return new Vector3(q.x / localScl.x, q.y / localScl.y, q.z / localScl.z);
         }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public void Translate(Vector3 translation, Space relativeTo = Space.Self) {
-            position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-        }
-        public void Rotate(Vector3 eulers, Space relativeTo = Space.Self) {
-            Quaternion q = Quaternion.Euler(eulers);
-            if (relativeTo == Space.Self) localRot = localRot * q; else rotation = q * rotation;
-        }
-        public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
-        public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
-        public void LookAt(Vector3 worldPosition, Vector3 worldUp) {
-            Vector3 dir = worldPosition - position;
-            if (dir != Vector3.zero) rotation = Quaternion.LookRotation(dir, worldUp);
+        public void Translate(Vector3 translation) { position += rotation * translation; }
+        public void LookAt(Transform target) {
+            Vector3 dir = target.position - position;
+            if (dir != Vector3.zero) rotation = Quaternion.LookRotation(dir, Vector3.up);
         }
 
         public Transform parent { get { return parentT; } set { SetParent(value); } }
         public Transform root { get { return parentT != null ? parentT.root : this; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
-        public bool IsChildOf(Transform p) { return this == p || (parentT != null && parentT.IsChildOf(p)); }
 
         public void SetParent(Transform p) { SetParent(p, true); }
         public void SetParent(Transform p, bool worldPositionStays) {
@@ -284,14 +265,10 @@ namespace UnityEngine {
                 localScl = new Vector3(ws.x / ps.x, ws.y / ps.y, ws.z / ps.z);
             }
         }
-        List<Transform> Siblings { get { return parentT != null ? parentT.children : null; } }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public int GetSiblingIndex() { return parentT != null ? parentT.children.IndexOf(this) : go.sceneData.roots.IndexOf(go); }
-        public void SetSiblingIndex(int index) {
+        public void SetAsLastSibling() {
             if (parentT == null) return;
             parentT.children.Remove(this);
-            parentT.children.Insert(Math.Min(index, parentT.children.Count), this);
+            parentT.children.Add(this);
         }
 
         public Transform Find(string path) {
@@ -308,15 +285,12 @@ namespace UnityEngine {
     public class RectTransform : Transform {
         Vector2 size = new Vector2(100f, 100f);
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta { get { return size; } set { size = value; } }
         public Vector2 anchoredPosition {
             get { return new Vector2(localPosition.x, localPosition.y); }
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
         public Rect rect { get { return new Rect(-pivot.x * size.x, -pivot.y * size.y, size.x, size.y); } }
-        public void SetSizeWithCurrentAnchors(int axis, float s) { if (axis == 0) size.x = s; else size.y = s; }
     }
 
     public class YieldInstruction { }
@@ -325,7 +299,6 @@ namespace UnityEngine {
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
     public sealed class WaitForEndOfFrame : YieldInstruction { }
-    public sealed class WaitForFixedUpdate : YieldInstruction { }
     public abstract class CustomYieldInstruction : IEnumerator {
         public abstract bool keepWaiting { get; }
         public object Current { get { return null; } }
@@ -342,20 +315,12 @@ namespace UnityEngine {
         public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
         public override bool keepWaiting { get { return !predicate(); } }
     }
-    public sealed class WaitWhile : CustomYieldInstruction {
-        Func<bool> predicate;
-        public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
-        public override bool keepWaiting { get { return predicate(); } }
-    }
     public class AsyncOperation : YieldInstruction {
         public bool isDone { get; protected internal set; }
         public float progress { get; protected internal set; }
-        public bool allowSceneActivation = true;
-        public event Action<AsyncOperation> completed;
         protected internal void Complete() {
             isDone = true;
             progress = 1f;
-            completed?.Invoke(this);
         }
     }
     public sealed class Coroutine : YieldInstruction {
@@ -374,8 +339,6 @@ namespace UnityEngine {
         public static float unscaledTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float realtimeSinceStartup { get; internal set; }
-        public static float timeSinceLevelLoad { get { return time - Engine.levelLoadTime; } }
-        public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float timeScale { get; set; } = 1f;
         public static int frameCount { get; internal set; }
     }
@@ -383,7 +346,6 @@ namespace UnityEngine {
     public static class Debug {
         public static void Log(object message) { Console.WriteLine(message); }
         public static void Log(object message, Object context) { Log(message); }
-        public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
         public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }
@@ -409,7 +371,6 @@ namespace UnityEngine {
         internal static List<InvokeEntry> invokes = new List<InvokeEntry>();
         internal static List<Coroutine> coroutines = new List<Coroutine>();
         internal static Dictionary<string, Action> scenes = new Dictionary<string, Action>();
-        internal static float levelLoadTime;
         static List<Action> nextFrame = new List<Action>();
         static KeyValuePair<string, AsyncOperation>? pendingLoad;
         static long order;
@@ -473,7 +434,7 @@ namespace UnityEngine {
             pendingLoad = null;
             active = new SceneData("Untitled");
             kept = new SceneData("DontDestroyOnLoad");
-            Time.time = Time.unscaledTime = Time.realtimeSinceStartup = levelLoadTime = 0f;
+            Time.time = Time.unscaledTime = Time.realtimeSinceStartup = 0f;
             Time.frameCount = 0;
             Time.timeScale = 1f;
             OnReset?.Invoke();
@@ -493,7 +454,6 @@ namespace UnityEngine {
             try {
                 if (scenes.TryGetValue(load.Key, out Action build)) build(); else Debug.LogError("Scene '" + load.Key + "' couldn't be loaded.");
             } finally { building = null; }
-            levelLoadTime = Time.time;
             foreach (Component c in components.Where(x => x.go.sceneData == active).ToArray()) {
                 if (!c.destroyed && c.go.activeInHierarchy) Wake(c);
             }
@@ -655,7 +615,6 @@ namespace UnityEngine {
         static GameObject MakeCopies(GameObject source, Dictionary<object, object> map) {
             GameObject g = new GameObject(source.objName);
             g.tag = source.tag;
-            g.layer = source.layer;
             if (!source.activeSelf) g.SetActive(false);
             map[source] = g;
             map[source.rt] = g.rt;
@@ -727,7 +686,6 @@ namespace UnityEngine.SceneManagement {
         internal SceneData data;
         internal Scene(SceneData data) { this.data = data; }
         public string name { get { return data?.name; } }
-        public bool isLoaded { get { return data != null; } }
         public GameObject[] GetRootGameObjects() { return data.roots.ToArray(); }
     }
 
