@@ -16,11 +16,8 @@ public static class BeeCountScene
 
         // The intro video's Start must run before the screen's Start, which may stop or replace it.
         GameObject intro = Make.Object("IntroPanel", c);
-        StreamVideo video = Make.Add<StreamVideo>("VideoPlayer", c);
-        video.videoPlayer = video.gameObject.AddComponent<VideoPlayer>();
-        video.videoPlayer.clip = new VideoClip { name = "BeeCountIntro" };
+        StreamVideo video = Make.Video(Make.Object("VideoPlayer", c), intro.transform, "IntroVideo", "BeeCountIntro");
         video.videoPlayer.isLooping = true;
-        video.rawImage = Make.Add<RawImage>("IntroVideo", intro.transform);
 
         BeeCountSceneGUIManager gui = canvas.AddComponent<BeeCountSceneGUIManager>();
         gui.videoPlayer = video;

@@ -20,10 +20,7 @@ public static class ExpeditionsScene
         // The video's Start (which plays the onboarding clip) runs before the manager's Start,
         // which stops it again for a returning visitor.
         GameObject onboarding = Make.Object("OnboardingPanel", canvas);
-        StreamVideo video = Make.Add<StreamVideo>("VideoPlayer", canvas);
-        video.rawImage = Make.Add<RawImage>("OnboardingVideo", onboarding.transform);
-        video.videoPlayer = video.gameObject.AddComponent<VideoPlayer>();
-        video.videoPlayer.clip = new VideoClip { name = "ExpeditionsOnboarding" };
+        StreamVideo video = Make.Video(Make.Object("VideoPlayer", canvas), onboarding.transform, "OnboardingVideo", "ExpeditionsOnboarding");
         ExpeditionsSceneGUIManager gui = root.AddComponent<ExpeditionsSceneGUIManager>();
         gui.OnboardingPanel = onboarding;
         gui.videoPlayer = video;

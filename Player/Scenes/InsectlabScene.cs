@@ -75,10 +75,7 @@ public static class InsectlabScene
 
         // The onboarding video, shown on the first visit.
         GameObject onboarding = Make.Object("PanelOnboarding", canvas);
-        StreamVideo video = Make.Add<StreamVideo>("OnboardingVideo", onboarding.transform);
-        video.rawImage = Make.Add<RawImage>("VideoImage", onboarding.transform);
-        video.videoPlayer = video.gameObject.AddComponent<VideoPlayer>();
-        video.videoPlayer.clip = new VideoClip { name = "InsectlabIntro" };
+        StreamVideo video = Make.Video(Make.Object("OnboardingVideo", onboarding.transform), onboarding.transform, "VideoImage", "InsectlabIntro");
         Make.Button("ContinueButton", onboarding.transform, gui.ContinueFromOnBoarding);
         gui.videoPlayer = video;
         Make.Set(gui, "onboardingPanel", onboarding);

@@ -86,9 +86,7 @@ public static class MaskScene
         // The video preview plays outside the preview panel, so its coroutines run while the
         // panel is still closed.
         GameObject video = Make.Inactive("VideoPreview", canvas);
-        StreamVideo stream = video.AddComponent<StreamVideo>();
-        stream.videoPlayer = video.AddComponent<VideoPlayer>();
-        stream.rawImage = Make.Add<RawImage>("VideoImage", video.transform);
+        StreamVideo stream = Make.Video(video, video.transform, "VideoImage");
 
         GameObject preview = Make.Inactive("PanelPreview", canvas);
         Image previewImage = Make.Add<Image>("PreviewImage", preview.transform);

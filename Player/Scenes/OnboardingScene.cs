@@ -33,10 +33,7 @@ public static class OnboardingScene
         OnboardingGUIManager gui = canvas.gameObject.AddComponent<OnboardingGUIManager>();
 
         GameObject start = Make.Inactive("PanelStartScreen", canvas);
-        StreamVideo video = Make.Add<StreamVideo>("StartVideo", start.transform);
-        video.rawImage = Make.Add<RawImage>("VideoImage", start.transform);
-        video.videoPlayer = video.gameObject.AddComponent<VideoPlayer>();
-        video.videoPlayer.clip = new VideoClip { name = "FreekIntro" };
+        StreamVideo video = Make.Video(Make.Object("StartVideo", start.transform), start.transform, "VideoImage", "FreekIntro");
         Make.Button("StartButton", start.transform, gui.PanelStartScreenPressed);
 
         GameObject alert = Make.Inactive("PanelCameraPermissionAlert", canvas);

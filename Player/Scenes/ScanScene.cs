@@ -77,9 +77,7 @@ public static class ScanScene
         GameObject previewVideo = Make.Inactive("PreviewVideo", canvas);
         GameObject preview = Make.Inactive("PanelPreview", canvas);
         Image previewImage = Make.Add<Image>("PreviewImage", preview.transform);
-        StreamVideo stream = previewVideo.AddComponent<StreamVideo>();
-        stream.videoPlayer = previewVideo.AddComponent<VideoPlayer>();
-        stream.rawImage = Make.Add<RawImage>("VideoImage", previewVideo.transform);
+        StreamVideo stream = Make.Video(previewVideo, previewVideo.transform, "VideoImage");
         Make.Button("SaveButton", preview.transform, gui.SaveToGallery);
         Make.Button("ShareButton", preview.transform, gui.Share);
         Make.Button("ClosePreviewButton", preview.transform, gui.PanelPreviewDisable);
