@@ -114,6 +114,15 @@ public class BeeCountTests
         Assert.Equal("5", Text("CountDown"));
         s.Run("wait 1");
         Assert.Equal("4", Text("CountDown"));
+        // Tapping the countdown or going back cancels it: the menu stays, the next start counts from 5.
+        foreach (string cancel in new[] { "CountDownButton", "BackButton" })
+        {
+            s.Run("click " + cancel, "wait 6");
+            Shown("MainPanel");
+            Hidden("BeeCountingPanel");
+            s.Run("click PracticeButton", "click TipsContinueButton", "click PracticeStartButton", "wait 1");
+            Assert.Equal("4", Text("CountDown"));
+        }
         s.Run("wait 4");
         Assert.Equal("30:00", Text("Counter"));
         Hidden("ReadyPanel");

@@ -2,6 +2,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class SoundTests
@@ -28,6 +29,20 @@ public class SoundTests
         Assert.Contains("Scene: InsectlabScene", shown);
         Assert.Contains("\n  2D_Sound_ContinueButtonGaNaar_ContinueButtonGaNaar\n", shown);
         Assert.Equal(0, Count(s.Run("wait 0.6", "show"), "2D_Sound_ContinueButtonGaNaar_ContinueButtonGaNaar"));
+
+        // Leaving a screen by its back button plays the back sound, its second listener.
+        foreach (string path in new[] { "BackButton", "AboutButton;BackButton", "ProfileButton;BackButton",
+            "Insectensafari;OnboardingContinueButton;BackToMenuButton", "Bijentelling;ContinueButton;BackButton",
+            "ScanButton;BackButton", "ScanButton;ButtonFaceMask;BackButton" })
+        {
+            string[] clicks = path.Split(';');
+            foreach (string click in clicks.Take(clicks.Length - 1)) s.Run("click " + click, "wait 1");
+            string scene = SceneManager.GetActiveScene().name;
+            shown = s.Run("click " + clicks.Last(), "show");
+            Assert.NotEqual(scene, SceneManager.GetActiveScene().name);
+            Assert.Equal(1, Count(shown, "2D_Sound_BackButton_BackButton"));
+            s.Run("wait 1");
+        }
     }
 
     [Fact]

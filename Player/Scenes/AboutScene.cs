@@ -11,7 +11,7 @@ public static class AboutScene
         Transform canvas = Make.Object("AboutCanvas").transform;
         canvas.gameObject.AddComponent<CanvasScaler>();
         AboutSceneGUIManager gui = canvas.gameObject.AddComponent<AboutSceneGUIManager>();
-        Make.Button("BackButton", canvas, gui.GoToMainScene);
+        Make.Button("BackButton", canvas, gui.GoToMainScene).onClick.AddListener(gui.PlaySoundBackPressed);
         Make.Button("Link", canvas, () => gui.ClickedLink("https://groenmarkt.example/insecten"));
         Make.Button("ShowCheatsButton", canvas, gui.ShowCheats);
 

@@ -30,7 +30,7 @@ public static class ExpeditionsScene
         gui.ExpeditionSelectionPanel = Make.Inactive("ExpeditionSelectionPanel", canvas);
         Transform selection = gui.ExpeditionSelectionPanel.transform;
         gui.expeditionsInProgress = Make.Text("ExpeditionsInProgress", selection);
-        Make.Button("BackToMenuButton", selection, gui.GoToMainScene);
+        Make.Button("BackToMenuButton", selection, gui.GoToMainScene).onClick.AddListener(gui.PlaySoundBackPressed);
         gui.scrollView = Make.Object("ScrollView", selection);
         gui.scrollView.AddComponent<Animator>();
         gui.scrollView.GetComponent<RectTransform>().sizeDelta = new Vector2(1080f, 900f);

@@ -17,6 +17,7 @@ public static class InsectlabScene
         InsectlabSceneGUIManager gui = canvas.gameObject.AddComponent<InsectlabSceneGUIManager>();
         gui.topText = Make.Text("TopText", canvas);
         GameObject back = Make.Button("BackButton", canvas, gui.GoToMainScene).gameObject;
+        back.GetComponent<Button>().onClick.AddListener(gui.PlaySoundBackPressed);
         GameObject scan = Make.Button("ScanButton", canvas, gui.GoToScanScene).gameObject;
         GameObject missing = Make.Button("MissingCardsButton", canvas, gui.PopupMissingCardsOpen).gameObject;
 

@@ -82,6 +82,7 @@ public static class MaskScene
         Make.Set(capture, "scrollSnap", scroll);
         Make.Set(capture, "indicator", Make.Add<Image>("Ring", gui.captureButton.transform));
         GameObject back = Make.Button("BackButton", canvas, gui.GoBack).gameObject;
+        back.GetComponent<Button>().onClick.AddListener(gui.PlaySoundBackPressed);
 
         // The video preview plays outside the preview panel, so its coroutines run while the
         // panel is still closed.

@@ -27,7 +27,7 @@ public static class ProfileScene
         gui.cardsCollected = Make.Text("CardsCollected", profile.transform);
         gui.expeditionsCompleted = Make.Text("ExpeditionsCompleted", profile.transform);
         gui.masksCollected = Make.Text("MasksCollected", profile.transform);
-        Make.Button("BackButton", canvas, gui.GoToMainScene);
+        Make.Button("BackButton", canvas, gui.GoToMainScene).onClick.AddListener(gui.PlaySoundBackPressed);
 
         Make.Set(gui, "panelSetProfilePicture", setPicture);
         Make.Set(gui, "panelProfile", profile);

@@ -48,7 +48,7 @@ public static class ScanScene
 
         GameObject ui = Make.Object("UI", canvas);
         gui.topText = Make.Text("TopText", ui.transform);
-        Make.Button("BackButton", ui.transform, gui.GoToPreviousScene);
+        Make.Button("BackButton", ui.transform, gui.GoToPreviousScene).onClick.AddListener(gui.PlaySoundBackPressed);
         gui.sliderScale = Make.Inactive("SliderScale", ui.transform).AddComponent<Slider>();
         gui.sliderScale.maxValue = 3f;
         gui.sliderScale.minValue = 0.1f;
