@@ -362,8 +362,9 @@ public class BeeCountSceneGUIManager : GUIManager
     }
 
     /// <summary>
-    /// The countdown starts from whatever number countDown shows. SaveCounting resets it to "5", so
-    /// the text must stay a plain integer or int.Parse throws.
+    /// The countdown starts from whatever number countDown shows. SaveCounting and
+    /// CancelCountingProcess reset it to "5", so the text must stay a plain integer or int.Parse
+    /// throws.
     /// </summary>
     public void StartCountingProcess()
     {
@@ -385,6 +386,9 @@ public class BeeCountSceneGUIManager : GUIManager
 
     public void CancelCountingProcess()
     {
+        // The countdown stops and starts from 5 again next time.
+        StopCoroutine(runningCoroutine);
+        countDown.text = "5";
         SoundManager.instance.StopSound("StartCounting");
         PlayMusicMain();
         SoundManager.instance.PlaySound("BijentellingMenu");
@@ -477,8 +481,8 @@ public class BeeCountSceneGUIManager : GUIManager
     }
 
     /// <summary>
-    /// Counts down from 1800 seconds. At 0 it calls SaveCounting, which does nothing while the name
-    /// field is empty.
+    /// Counts down from 1800 seconds. At 0 it stops counting as the stop button does, which opens
+    /// the name panel.
     /// </summary>
     IEnumerator StartCountingCounter()
     {
@@ -493,7 +497,7 @@ public class BeeCountSceneGUIManager : GUIManager
 
             if (OrigTime == 0)
             {
-                SaveCounting();
+                StopCounting();
             }
         }
     }

@@ -15,6 +15,13 @@ public class CameraFocusController : MonoBehaviour
 
     }
 
+    void OnDestroy()
+    {
+        var vuforia = VuforiaARController.Instance;
+        vuforia.UnregisterVuforiaStartedCallback(OnVuforiaStarted);
+        vuforia.UnregisterOnPauseCallback(OnPaused);
+    }
+
     void OnVuforiaStarted()
     {
         CameraDevice.Instance.SetFocusMode(CameraDevice.FocusMode.FOCUS_MODE_CONTINUOUSAUTO);

@@ -18,6 +18,7 @@ public class CaptureManager : MonoBehaviour
     private AudioRecorder audioRecorder;
     private CameraRecorder cameraRecorder;
     private IClock clock;
+    private Texture2D lastScreenshot;
 
     public string recordingPath = string.Empty;
 
@@ -48,11 +49,13 @@ public class CaptureManager : MonoBehaviour
         // lets the hidden and shown objects take effect first.
         yield return new WaitForEndOfFrame();
 
+        // The previous screenshot has been replaced by this one, so its memory is freed.
+        if (lastScreenshot != null) Destroy(lastScreenshot);
         var texture = new Texture2D(Screen.width, Screen.height, TextureFormat.RGB24, false);
         texture.ReadPixels(new Rect(0, 0, Screen.width, Screen.height), 0, 0);
         texture.Apply();
 
-        imageToSave = texture;
+        imageToSave = lastScreenshot = texture;
 
         // Restores the objects to their previous state by inverting the first pass.
         if (gameObjectsToBeDisabledWhileTakingScreenhot != null && gameObjectsToBeDisabledWhileTakingScreenhot.Length > 0)

@@ -20,6 +20,11 @@ public class DynamicDataSetLoader : MonoBehaviour
 
     }
 
+    void OnDestroy()
+    {
+        VuforiaARController.Instance.UnregisterVuforiaStartedCallback(LoadDataSet);
+    }
+
     private void LoadDataSet()
     {
         // Uses the first five characters of each target name as its key, so names shorter than

@@ -54,8 +54,9 @@ public class EventGUIManager : GUIManager
                 seconds.text = t.Seconds.ToString();
             }
 
-            // Dutch label: "Dag" is singular, "Dagen" plural, and zero also counts as plural.
-            days.transform.GetChild(0).GetComponent<Text>().text = (t.TotalDays > 1 || t.TotalDays == 0) ? "Dagen" : "Dag";
+            // Dutch label for the whole days shown: "Dag" is singular, "Dagen" plural, and zero also
+            // counts as plural.
+            days.transform.GetChild(0).GetComponent<Text>().text = (t.TotalDays >= 2 || t.TotalDays < 1) ? "Dagen" : "Dag";
         }
     }
 

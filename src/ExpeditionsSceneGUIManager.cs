@@ -173,9 +173,8 @@ public class ExpeditionsSceneGUIManager : GUIManager {
                 AddInsectPanel.SetActive(false);
                 NameInsectPanel.SetActive(true);
 
-                // Both values start as the width, so for portrait images the y offset is 0 and the
-                // square is taken from the bottom. Landscape images use the height, again with a 0
-                // offset. Example: 800x600 gives a 600x600 rect at the origin.
+                // The square has the shorter edge and is centred. Example: 800x600 gives a 600x600
+                // rect at x 100.
                 int size = currentInsectTexture.width;
                 int height = currentInsectTexture.width;
 
@@ -184,9 +183,9 @@ public class ExpeditionsSceneGUIManager : GUIManager {
                     height = currentInsectTexture.height;
                 }
 
-                InsectImage.sprite = Sprite.Create(currentInsectTexture, new Rect(0, (height - size) / 2, size, height), new Vector2(.5f, .5f));
+                InsectImage.sprite = Sprite.Create(currentInsectTexture, new Rect((currentInsectTexture.width - size) / 2, (currentInsectTexture.height - size) / 2, size, height), new Vector2(.5f, .5f));
             }
-        }, "Kies een foto", "image/png");
+        }, "Kies een foto", "image/*");
     }
 
     public void SkipPicture() {
@@ -272,7 +271,7 @@ public class ExpeditionsSceneGUIManager : GUIManager {
             byte[] bytes = currentInsectTexture.EncodeToPNG();
             // The file name uses only the insect name and milliseconds, so two saves of the same
             // name can overwrite each other's image.
-            var dirPath = Application.persistentDataPath + "/" + newInsect.name + "-" + DateTime.Now.Millisecond + ".png";
+            var dirPath = Application.persistentDataPath + "/" + string.Join("_", newInsect.name.Split(System.IO.Path.GetInvalidFileNameChars())) + "-" + DateTime.Now.Millisecond + ".png";
             System.IO.File.WriteAllBytes(dirPath, bytes);
             newInsect.imgPath = dirPath;
         }

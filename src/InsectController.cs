@@ -27,6 +27,7 @@ public class InsectController : MonoBehaviour
     public AudioClip[] voiceOverClips;
     public int[] voiceOverTimings;
     public bool secondVoiceOverAfterSpecialMove;
+    private bool secondVoiceOverScheduled;
     private string[] flavourClips = new string[] { "1" ,"2" ,"3" ,"4" ,"5" ,"6", "7", "9" ,"11" ,"12" ,
         "13" ,"14" ,"15" ,"16a" ,"16b" ,"16c" ,"17" ,"18" ,"19" ,"27" ,"28" ,"29" ,"30" };
 
@@ -66,6 +67,7 @@ public class InsectController : MonoBehaviour
 
     public void ActivateInsect()
     {
+        secondVoiceOverScheduled = false;
         ResetInsectToDefaultValues();
         ScheduleVoiceOverAudio();
     }
@@ -112,9 +114,10 @@ public class InsectController : MonoBehaviour
         // the press does nothing.
         TriggerAnimationIfCurrentlyInClips("SpecialMoveTrigger", resetTriggers, new string[] { "idle", "Idle" });
         // For these insects the second voice over and the flavour line start when the special move
-        // is pressed instead of on activation.
-        if (secondVoiceOverAfterSpecialMove)
+        // is first pressed after activation instead of on activation.
+        if (secondVoiceOverAfterSpecialMove && !secondVoiceOverScheduled)
         {
+            secondVoiceOverScheduled = true;
             ScheduleSecondVoiceOverAudio();
             ScheduleThirdVoiceOverAudio();
         }
@@ -280,11 +283,11 @@ public class InsectController : MonoBehaviour
     }
 
     /// <summary>
-    /// Only stops clips already playing; coroutines still waiting keep running and will start their
-    /// clip later.
+    /// Stops the clips already playing and the ones still waiting for their start time.
     /// </summary>
     private void CancelVoiceOverAudio()
     {
+        StopAllCoroutines();
         for (int i = 0; i < voiceOverClips.Length; i++)
         {
             if (SoundManager.instance.IsSoundPlaying(voiceOverClips[i].name))

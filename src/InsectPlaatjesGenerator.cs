@@ -28,12 +28,10 @@ public class InsectPlaatjesGenerator : MonoBehaviour
 
     private void Awake()
     {
-        // Reads a project-relative folder at runtime, so it only finds files where that path
-        // exists on disk.
-        DirectoryInfo dir = new DirectoryInfo("Assets/Resources/Cards/");
-        FileInfo[] cardImages = dir.GetFiles("*.png");
-        // Sort by filename, because the directory order does not hold on build
-        var sortedList = cardImages.Select(f => f.Name).ToList();
+        // Loads the cards through Resources, which the built game holds as well as the editor.
+        Sprite[] cardImages = Resources.LoadAll<Sprite>("Cards");
+        // Sort by filename, because the load order does not hold on build
+        var sortedList = cardImages.Select(f => f.name + ".png").ToList();
 
         // Sorted numerically, so "10" comes after "9" rather than after "1".
         sortedList.Sort((x, y) => ExtractNumber(x).CompareTo(ExtractNumber(y)));

@@ -39,8 +39,8 @@ public class InsectlabSceneGUIManager : GUIManager
             videoPlayer.StopVideo();
         }
 
-        // If it has already been shown, don't play it again
-        if (gameManager.CheckIfVideoIsShownBefore("Insectlab_Intro"))
+        // If it has already been shown or is skipped, don't play it again
+        if (gameManager.previousScene == "ScanScene" || gameManager.CheckIfVideoIsShownBefore("Insectlab_Intro"))
         {
             ContinueFromOnBoarding();
         } else

@@ -208,7 +208,7 @@ class MaskScript : MonoBehaviour
 
             // Width ratio relative to 4:3. For 640x480 this is 1, so the camera uses the full
             // width.
-            float new_width = (float)(width * 640) / (float)(height * 480);
+            float new_width = (float)(width * 480) / (float)(height * 640);
             ARCamera.rect = new Rect((1.0f - new_width) * 0.5f, 0, new_width, 1);
 
             ARCamera.fieldOfView = _fovy[0];

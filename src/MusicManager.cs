@@ -12,7 +12,8 @@ public class MusicManager : MonoBehaviour
     
     public Music[] musics;
 
-    private IEnumerator playDelayed;
+    private Dictionary<Music, IEnumerator> playDelayed = new Dictionary<Music, IEnumerator>();
+    private Dictionary<AudioSource, Coroutine> fades = new Dictionary<AudioSource, Coroutine>();
     private List<Music> musicsList = new List<Music>();
     
     private void Awake()
@@ -38,36 +39,36 @@ public class MusicManager : MonoBehaviour
 
         if (music != null)
         {
+            // These checks look at the sources of an earlier play of this container, before new
+            // sources replace them.
+            if (music.mainSource != null && music.mainSource.isPlaying == true)
+            {
+                Debug.LogWarning("MUSIC MANAGER: Music " + music.eventName + " already playing!");
+                if (fades.ContainsKey(music.mainSource)) StopCoroutine(fades[music.mainSource]);
+                music.allowedToFade = false;
+                fades[music.mainSource] = StartCoroutine(FadeIn(music.mainSource, music.fadeInTime, 0, music.volume));
+                return;
+            }
+
+            if (music.intro != null && music.introSource != null && music.introSource.isPlaying == true)
+            {
+                Debug.LogWarning("MUSIC MANAGER: Intro of Music " + music.eventName + " already playing!");
+                return;
+            }
+
             // The stop paths find this object again through transform.Find with the same "Music_"
             // + name + "_" + eventName string, so both must be built identically.
             GameObject musicSource = new GameObject("Music_" + music.name + "_" + music.eventName);
             musicSource.transform.SetParent(transform);
             music.SetSources(musicSource);
-
-            if (music.mainSource.isPlaying == true)
-            {
-                Debug.LogWarning("MUSIC MANAGER: Music " + music.eventName + " already playing!");
-                StopCoroutine(FadeIn(music.mainSource, 0, 0, 0));
-                StopCoroutine(FadeOut(music.mainSource, music));
-                music.allowedToFade = false;
-                StartCoroutine(FadeIn(music.mainSource, music.fadeInTime, 0, music.volume));
-                return;
-            }
         
             if (music.intro != null)
             {
-                if (music.introSource.isPlaying == true)
-                {
-                    Debug.LogWarning("MUSIC MANAGER: Intro of Music " + music.eventName + " already playing!");
-                    return;
-                }
-                
                 PlayWithFadeIn(music.introSource, music, music.volume);
                 // The main clip starts after the intro's length in real time, so timeScale does
-                // not delay it. playDelayed keeps only the latest schedule, and that is the one
-                // StopMusic cancels.
-                playDelayed = PlayDelayedAfterClip(music.intro, music.mainSource, music);
-                StartCoroutine(playDelayed);
+                // not delay it. playDelayed keeps each track's schedule for StopMusic to cancel.
+                playDelayed[music] = PlayDelayedAfterClip(music.intro, music.mainSource, music);
+                StartCoroutine(playDelayed[music]);
             }
             else
             {
@@ -86,12 +87,11 @@ public class MusicManager : MonoBehaviour
     
     private void PlayWithFadeIn(AudioSource _source, Music music, float volFromMusic)
     {
-        StopCoroutine(FadeOut(_source, music));
-        StopCoroutine(FadeIn(_source, music.fadeInTime, 0, volFromMusic));
+        if (fades.ContainsKey(_source)) StopCoroutine(fades[_source]);
 
         // A zero fade time plays at once, which keeps FadeIn from dividing by zero.
         if (music.fadeInTime > 0)
-            StartCoroutine(FadeIn(_source, music.fadeInTime, 0, volFromMusic));
+            fades[_source] = StartCoroutine(FadeIn(_source, music.fadeInTime, 0, volFromMusic));
         else
             _source.Play();
     }
@@ -115,33 +115,35 @@ public class MusicManager : MonoBehaviour
 
             yield return null;
         }
+        // A fade that ends by itself is the one the dictionary holds for this source.
+        fades.Remove(audioSource);
     }
     
     private void StopWithFadeOut(AudioSource _source, Music music)
     {
         if (_source != null && _source.isPlaying && _source.clip != null)
         {
-            StopCoroutine(FadeOut(_source, music));
-            StopCoroutine(FadeIn(_source, music.fadeOutTime, 0, 0));
+            if (fades.ContainsKey(_source)) StopCoroutine(fades[_source]);
 
             if (music.fadeOutTime > 0)
             {
-                StartCoroutine(FadeOut(_source, music));
+                fades[_source] = StartCoroutine(FadeOut(_source, music));
             }
             else
             {
                 _source.Stop();
                 musicsList.Remove(music);
-                // With no fade, the track is removed and its object destroyed immediately.
-                Destroy(transform.Find("Music_" + music.name + "_" + music.eventName).gameObject);
+                // With no fade, the track is removed at once, and its object is destroyed once the
+                // outro on it, if any, has played.
+                Destroy(transform.Find("Music_" + music.name + "_" + music.eventName).gameObject, music.outro != null ? music.outro.length : 0);
             }
         }
     }
     
     /// <summary>
     /// Lowers volume to zero over fadeOutTime, then stops the source, drops the track from the list
-    /// and destroys its object. If allowedToFade becomes false mid-fade, the loop exits on the next
-    /// frame and skips all of that cleanup.
+    /// and destroys its object once the outro on it, if any, has played. If allowedToFade becomes
+    /// false mid-fade, the loop exits on the next frame and skips all of that cleanup.
     /// </summary>
     private IEnumerator FadeOut(AudioSource audioSource, Music music)
     {
@@ -166,6 +168,7 @@ public class MusicManager : MonoBehaviour
             }
 
             music.allowedToFade = true;
+            fades.Remove(audioSource);
 
             if (audioSource != null)
             {
@@ -176,7 +179,7 @@ public class MusicManager : MonoBehaviour
             
             if (transform.Find("Music_" + music.name + "_" + music.eventName) != null)
             {
-                Destroy(transform.Find("Music_" + music.name + "_" + music.eventName).gameObject);
+                Destroy(transform.Find("Music_" + music.name + "_" + music.eventName).gameObject, music.outro != null ? music.outro.length : 0);
             }
         }
     }
@@ -200,24 +203,27 @@ public class MusicManager : MonoBehaviour
         {
             if (musicsList[i].eventName == _name)
             {
-                // Cancels the pending main-clip start so it cannot begin after the stop.
-                if (playDelayed != null)
+                // Kept, since a stop without fade removes the track from the list.
+                Music music = musicsList[i];
+
+                // Cancels this track's pending main-clip start so it cannot begin after the stop.
+                if (playDelayed.ContainsKey(music))
                 {
-                    StopCoroutine(playDelayed);
+                    StopCoroutine(playDelayed[music]);
                 }
 
-                musicsList[i].allowedToFade = true;
+                music.allowedToFade = true;
                 
-                if (musicsList[i].intro != null)
+                if (music.intro != null)
                 {
-                    StopWithFadeOut(musicsList[i].introSource, musicsList[i]);
+                    StopWithFadeOut(music.introSource, music);
                 }
 
-                StopWithFadeOut(musicsList[i].mainSource, musicsList[i]);
+                StopWithFadeOut(music.mainSource, music);
 
-                if (musicsList[i].outro != null)
+                if (music.outro != null)
                 {
-                    PlayWithFadeIn(musicsList[i].outroSource, musicsList[i], musicsList[i].volume);
+                    PlayWithFadeIn(music.outroSource, music, music.volume);
                 }
                 
                 return;

@@ -25,8 +25,12 @@ public class ObbExtractor : MonoBehaviour {
             // WWW is needed because streaming assets on Android are not plain file paths.
             WWW www = new WWW (uri);
             yield return www;
-            // Writes whatever bytes came back, even after a failed request.
-            Save (www, outputFilePath);
+            // A failed request writes nothing.
+            if (string.IsNullOrEmpty (www.error)) {
+                Save (www, outputFilePath);
+            } else {
+                Debug.Log ("Failure!! - " + www.error);
+            }
             yield return new WaitForEndOfFrame ();
         }
     }

@@ -142,11 +142,10 @@ public class ScanSceneGUIManager : GUIManager
         if (enabled)
         {
             sliderScale.gameObject.SetActive(true);
-            // Min is set before value so the value is not clamped to the previous range; max is
-            // set last and can still clamp a value above it.
+            // Min and max are set before value so the value is not clamped to the previous range.
             sliderScale.minValue = minValue;
-            sliderScale.value = value;
             sliderScale.maxValue = maxValue;
+            sliderScale.value = value;
 
             prevScale = sliderScale.value;
         }

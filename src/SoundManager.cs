@@ -17,6 +17,7 @@ public class SoundManager : MonoBehaviour
     
     [SerializeField]private List<Sound> sounds = new List<Sound>();
     private List<string> paths = new List<string>();
+    private Dictionary<AudioSource, Coroutine> fades = new Dictionary<AudioSource, Coroutine>();
 
     /// <summary>
     /// Folders are searched in this order, and the first one holding the name wins. They are filled
@@ -80,13 +81,16 @@ public class SoundManager : MonoBehaviour
                 GameObject soundGameObject = Instantiate(defaultAttenuation, instance.transform);
                 soundGameObject.name = "2D_Sound_" + sound.name + "_" + sound.eventName;
 
+                // The container holds one source, so a looping copy still there is stopped before
+                // the new one takes its place.
+                if (sound.isLoopable && sound.source != null) StopSound(sound.eventName);
                 sound.SetSource(soundGameObject.GetComponent<AudioSource>());
                 sound.AssignSourceValues(0);
                 PlayWithFadeIn(sound.source, sound.FadeInTimeInSeconds);
             
                 //only destroy audiosource when sound has been finished
                 if (!sound.isLoopable)
-                    StartCoroutine(DestroySource(soundGameObject, (sound.source.clip.length / sound.source.pitch) * 1.1f));
+                    StartCoroutine(DestroySource(soundGameObject, sound.source.clip != null ? (sound.source.clip.length / sound.source.pitch) * 1.1f : 0));
 
                 // Seeking happens after Play has started, and the destroy timer still counts the
                 // whole clip.
@@ -102,8 +106,8 @@ public class SoundManager : MonoBehaviour
                     StartCoroutine(CooldownCountdown(sound));
                 }
                 
-                // The container is added on every play, so the list can hold it many times. Stop,
-                // pitch and playing checks see only its latest source.
+                // The container is added on every play, so the list can hold a one-shot many times.
+                // Stop, pitch and playing checks see only its latest source.
                 AddToSoundList(sound);
             }
             else
@@ -154,6 +158,7 @@ public class SoundManager : MonoBehaviour
 
                 soundGameObject.name = "3D_Sound_" + sound.name + "_" + sound.eventName;
 
+                if (sound.isLoopable && sound.source != null) StopSound(sound.eventName);
                 sound.SetSource(soundGameObject.GetComponent<AudioSource>());
                 soundGameObject.transform.position = soundPosition;
                 sound.AssignSourceValues(1);
@@ -161,9 +166,9 @@ public class SoundManager : MonoBehaviour
 
                 //only destroy audiosource when sound has been finished
                 if (!sound.isLoopable)
-                    StartCoroutine(DestroySource(soundGameObject, (sound.source.clip.length / sound.source.pitch) * 1.2f));
+                    StartCoroutine(DestroySource(soundGameObject, sound.source.clip != null ? (sound.source.clip.length / sound.source.pitch) * 1.2f : 0));
 
-                if (sound.useRandomStartPoint == true)
+                if (sound.useRandomStartPoint == true && sound.source.clip != null)
                 {
                     sound.source.time = Random.Range(0, sound.source.clip.length);
                 }
@@ -221,6 +226,7 @@ public class SoundManager : MonoBehaviour
 
                 soundGameObject.name = "3D_Sound_" + sound.name + "_" + sound.eventName;
 
+                if (sound.isLoopable && sound.source != null) StopSound(sound.eventName);
                 sound.SetSource(soundGameObject.GetComponent<AudioSource>());
 
                 if (sound.makeChild)
@@ -240,9 +246,9 @@ public class SoundManager : MonoBehaviour
 
                 //only destroy audiosource when sound has been finished
                 if (!sound.isLoopable)
-                    StartCoroutine(DestroySource(soundGameObject, (sound.source.clip.length / sound.source.pitch ) * 1.2f));
+                    StartCoroutine(DestroySource(soundGameObject, sound.source.clip != null ? (sound.source.clip.length / sound.source.pitch ) * 1.2f : 0));
 
-                if (sound.useRandomStartPoint == true)
+                if (sound.useRandomStartPoint == true && sound.source.clip != null)
                 {
                     sound.source.time = Random.Range(0, sound.source.clip.length);
                 }
@@ -342,12 +348,11 @@ public class SoundManager : MonoBehaviour
     
     private void PlayWithFadeIn(AudioSource _source, float _fadeTime)
     {
-        StopCoroutine(FadeOut(_source, _fadeTime));
-        StopCoroutine(FadeIn(_source, _fadeTime));
+        if (fades.ContainsKey(_source)) StopCoroutine(fades[_source]);
 
         // A zero fade time plays at once, which avoids dividing by zero in FadeIn.
         if (_fadeTime > 0)
-            StartCoroutine(FadeIn(_source, _fadeTime));
+            fades[_source] = StartCoroutine(FadeIn(_source, _fadeTime));
         else
             _source.Play();
     }
@@ -369,18 +374,19 @@ public class SoundManager : MonoBehaviour
 
             yield return null;
         }
+        // A fade that ends by itself is the one the dictionary holds for this source.
+        fades.Remove(audioSource);
     }
     
     private void StopWithFadeOut(AudioSource _source, float _fadeTime)
     {
         if (_source != null)
         {
-            StopCoroutine(FadeOut(_source, _fadeTime));
-            StopCoroutine(FadeIn(_source, _fadeTime));
+            if (fades.ContainsKey(_source)) StopCoroutine(fades[_source]);
 
             if (_fadeTime > 0)
             {
-                StartCoroutine(FadeOut(_source, _fadeTime));
+                fades[_source] = StartCoroutine(FadeOut(_source, _fadeTime));
             }
             else
             {
@@ -405,6 +411,7 @@ public class SoundManager : MonoBehaviour
 
                 yield return null;
             }
+            fades.Remove(audioSource);
 
             if (audioSource != null)
             {
@@ -418,10 +425,10 @@ public class SoundManager : MonoBehaviour
     {
         for (int i = 0; i < sounds.Count; i++)
         {
-            if (sounds[i].eventName == _name)
+            if (sounds[i].eventName == _name && sounds[i].source != null)
             {
                 sounds[i].source.pitch = (sounds[i].pitch * slowdownFactor);
-                sounds[i].source.volume = (sounds[i].volume * (Mathf.FloorToInt(slowdownFactor)));
+                sounds[i].source.volume = (sounds[i].volume * (slowdownFactor > 0 ? 1 : 0));
             }
         }
     }

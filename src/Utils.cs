@@ -43,8 +43,8 @@ public class Utils : MonoBehaviour
                     int height = texture.width;
                     int width = texture.height;
                     float offset = 0;
-                    // centerImage builds a square from the shorter edge. For example, 800x600
-                    // gives a 600x600 rect.
+                    // centerImage builds a centred square from the shorter edge. For example,
+                    // 800x600 gives a 600x600 rect at x 100.
                     if (centerImage)
                     {
                         height = texture.width;
@@ -54,10 +54,10 @@ public class Utils : MonoBehaviour
                             height = texture.height;
                             width = texture.height;
                         }
-                        offset = (width - height) / 2;
+                        offset = (texture.height - width) / 2;
                     }
 
-                    spriteToSet.sprite = Sprite.Create(texture, new Rect(0, offset, height, width), new Vector2(0.5f, 0.5f));
+                    spriteToSet.sprite = Sprite.Create(texture, new Rect((texture.width - height) / 2, offset, height, width), new Vector2(0.5f, 0.5f));
                 }
                 catch (Exception ex)
                 {

@@ -172,18 +172,21 @@ public class BeeCountTests
     }
 
     [Fact]
-    public void TheTimerRunsDownAndSavesWhenItEnds()
+    public void TheTimerRunsDownAndAsksForTheNameWhenItEnds()
     {
         using Session s = Screen();
         Count(s);
         s.Run("click PlusButton");
-        s.Find<BeeCountSceneGUIManager>("BeeCountCanvas").beeCountName.text = "Balkon";
         // Each 1 s wait resumes on the first frame after it, so the 30 minutes take a little longer.
         s.Run("wait 1700");
         for (int i = 0; i < 200 && Text("Counter") != "1:05"; i++) s.Run("wait 0.5");
         Assert.Equal("1:05", Text("Counter"));
-        Assert.Empty(s.Game.db.beeCounts);
+        Hidden("NameCountingPanel");
         s.Run("wait 70");
+        Assert.Equal("0:00", Text("Counter"));
+        Shown("NameCountingPanel");
+        Assert.Empty(s.Game.db.beeCounts);
+        s.Run("type NameInput Balkon", "click SaveButton");
         Assert.Equal("Balkon", s.Game.db.beeCounts[0].name);
         Shown("FinishedPanel");
     }

@@ -106,6 +106,10 @@ public class ExpeditionsTests
         Add(s, "Wesp", "pick " + Photo(s, "album.jpg", 6, 10), "click AlbumButton");
         Image image = s.Find<ExpeditionsSceneGUIManager>("ExpeditionsSceneCanvas").InsectImage;
         Assert.Equal(6, image.sprite.texture.width);
+        // A portrait photo shows its centred square, when naming it and in the log.
+        Assert.Equal(new Rect(0, 2, 6, 6), image.sprite.rect);
+        s.Run("wait 0.5");
+        Assert.Equal(new Rect(0, 2, 6, 6), s.Find<Image>("InsectLogItem(Clone)/Photo").sprite.rect);
         Add(s, "Bij", "click SkipPictureButton");
         Assert.Equal("InsectPlaceholder", image.sprite.name);
         string log = s.Run("wait 0.5", "show");

@@ -90,7 +90,7 @@ public class FirstScreensTests
         ToMenu(s);
         s.Run("click AboutButton", "click ShowCheatsButton", "click BeeCountBefore", "click BackButton", "swipe ViewPort 2", "wait 1");
         Assert.Equal("4", s.Find<UnityEngine.UI.Text>("Minutes").text);
-        Assert.Equal("Dag", s.Find<UnityEngine.UI.Text>("Days/Label").text);
+        Assert.Equal("Dagen", s.Find<UnityEngine.UI.Text>("Days/Label").text);
     }
 
     [Fact]

@@ -100,6 +100,14 @@ public class ScanTests
         Assert.Contains("PanelScanner", shown);
         Assert.Null(Commands.Find("Insect1"));
         Assert.DoesNotContain("SliderScale", shown);
+
+        // A card whose scale goes past the slider's last maximum starts at its own default.
+        InsectController three = Commands.Find("003_Insect3").transform.GetChild(0).GetComponent<InsectController>();
+        three.scaleDefault = 4f;
+        three.scaleMaximum = 5f;
+        s.Run("track 003_Insect3");
+        Assert.Equal(4f, s.Find<Slider>("SliderScale").value);
+        Assert.Equal(new Vector3(4f, 4f, 4f), three.transform.localScale);
     }
 
     [Fact]
@@ -130,13 +138,19 @@ public class ScanTests
         using Session s = Scan();
         string shown = s.Run("track 001_Insect1", "press RecordButton", "release RecordButton", "show");
         Assert.Contains("PreviewImage", shown);
-        Assert.Equal(Screen.width, s.Find<Image>("PreviewImage").sprite.texture.width);
+        Texture2D first = s.Find<Image>("PreviewImage").sprite.texture;
+        Assert.Equal(Screen.width, first.width);
         shown = s.Run("click SaveButton", "show");
         Assert.Contains("WRITE_EXTERNAL_STORAGE: Granted", shown);
         Assert.Contains("SaveNotice", shown);
         Assert.EndsWith(".png", Assert.Single(Files(s, "Gallery")));
         Assert.DoesNotContain("PanelPreview", s.Run("click ShareButton", "show"));
         Assert.EndsWith(".png", Assert.Single(Files(s, "Shared")));
+
+        // The next photo frees the one before it.
+        s.Run("press RecordButton", "release RecordButton");
+        Assert.True(first == null);
+        Assert.NotNull(s.Find<Image>("PreviewImage").sprite.texture);
     }
 
     [Fact]
@@ -239,9 +253,14 @@ public class ScanTests
         Assert.DoesNotContain("2D_Sound_ARMinus", s.Run("slide SliderScale 1.2", "show"));
         Assert.Contains("2D_Sound_ARMinus", s.Run("slide SliderScale 1", "show"));
 
-        // Card 2's second voice over waits for the special move.
+        // Card 2's second voice over waits for the special move; pressing it again adds no second one.
         s.Run("track 002_Insect2", "wait 12");
         Assert.DoesNotContain("2D_Sound_VO_Insect2_2", s.Show());
-        Assert.Contains("2D_Sound_VO_Insect2_2", s.Run("click ButtonSpecialMove", "wait 10.1", "show"));
+        Assert.Contains("2D_Sound_VO_Insect2_2", s.Run("click ButtonSpecialMove", "wait 2.5", "click ButtonSpecialMove", "wait 7.4", "show"));
+        Assert.DoesNotContain("2D_Sound_VO_Insect2_2", s.Run("wait 2.4", "show"));
+
+        // An insect that another card replaces before its first voice over plays none.
+        s.Run("lose 001_Insect1", "track 001_Insect1", "wait 1", "track 003_Insect3", "wait 3.8");
+        Assert.DoesNotContain("2D_Sound_VO_Insect1_1", s.Show());
     }
 }

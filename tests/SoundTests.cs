@@ -60,6 +60,11 @@ public class SoundTests
         Assert.Equal(1, Count(s.Show(), "2D_Sound_SafariMenuAmbience_SafariMenuAmbience"));
         Assert.InRange(source.volume, 0.01f, 0.3f);
         Assert.Equal(0, Count(s.Run("wait 1.6", "show"), "2D_Sound_SafariMenuAmbience_SafariMenuAmbience"));
+
+        // Played again while it loops, the bee count's ambience replaces its earlier copy, and leaving stops it.
+        shown = s.Run("click Bijentelling", "click ContinueButton", "click AmbienceButton", "wait 2.2", "show");
+        Assert.Equal(1, Count(shown, "2D_Sound_BijentellingMenu_BijentellingMenu"));
+        Assert.Equal(0, Count(s.Run("click BackButton", "wait 2.2", "show"), "2D_Sound_BijentellingMenu_BijentellingMenu"));
     }
 
     [Fact]
@@ -131,6 +136,18 @@ public class SoundTests
         Assert.Equal(0, Count(shown, "Music_FreekVideo_FreekVideo"));
         Assert.Equal(1, Count(shown, "Music_MainMenu_MainMenu"));
         Assert.Equal(1, Count(shown, "2D_Sound_MainMenuAmbience_MainMenuAmbience"));
+
+        // Played again while it fades out, the theme fades back in on the same source (as a cancelled
+        // bee count does); stopped during that fade-in, it is gone once its fade-out time has passed.
+        Music theme = Resources.Load<Music>("Audio/Containers/Music/MainMenu");
+        AudioSource source = theme.mainSource;
+        MusicManager.instance.StopMusic("MainMenu");
+        s.Run("wait 0.4");
+        MusicManager.instance.PlayMusic("MainMenu");
+        Assert.Equal(1, Count(s.Run("wait 0.2", "show"), "Music_MainMenu_MainMenu"));
+        Assert.Same(source, theme.mainSource);
+        MusicManager.instance.StopMusic("MainMenu");
+        Assert.Equal(0, Count(s.Run("wait 1", "show"), "Music_MainMenu_MainMenu"));
     }
 
     [Fact]
@@ -148,12 +165,24 @@ public class SoundTests
         Assert.True(ar.mainSource.isPlaying && ar.mainSource.loop);
 
         s.Run("wait 1");
+        // A fade-out shorter than the outro leaves the outro to play to its end.
+        ar.fadeOutTime = 0.3f;
         MusicManager.instance.StopMusic("ARMode");
-        s.Run("wait 0.3");
+        s.Run("wait 0.1");
         Assert.True(ar.outroSource.isPlaying);
         Assert.InRange(ar.mainSource.volume, 0.01f, 0.45f);
-        Assert.Equal(1, Count(s.Show(), "Music_ARMode_ARMode"));
+        Assert.Equal(1, Count(s.Run("wait 0.1", "show"), "Music_ARMode_ARMode"));
         Assert.Equal(0, Count(s.Run("wait 1", "show"), "Music_ARMode_ARMode"));
+
+        // With two tracks in their intros, stopping the first cancels its own main clip only.
+        Music video = Resources.Load<Music>("Audio/Containers/Music/FreekVideo");
+        video.intro = ar.intro;
+        MusicManager.instance.PlayMusic("ARMode");
+        MusicManager.instance.PlayMusic("FreekVideo");
+        MusicManager.instance.StopMusic("ARMode");
+        s.Run("wait 0.6");
+        Assert.False(ar.mainSource.isPlaying);
+        Assert.True(video.mainSource.isPlaying);
     }
 
     [Fact]
@@ -169,6 +198,7 @@ public class SoundTests
             "PlusAndMinusCount Popup SafariMenuAmbience ScanButton ShareWithYourFriends SlowDownButtonDown SlowDownButtonUp " +
             "StartCounting TopBarTick VO_Insect1_1 VO_Insect1_2 VO_Insect2_1 VO_Insect2_2 VO_Insect3_1 VO_Insect3_2").Split(' ');
         string[] spatial = "Insect1_Idle Insect1_SpecialMove Insect2_Idle Insect2_SpecialMove Insect2_JoystickTakeOff Insect2_JoystickMoving Insect3_Idle".Split(' ');
+        MusicManager.instance.StopMusic("MainMenu");
         string before = s.Run("wait 2", "show");
         int from = s.Output.GetStringBuilder().Length;
         foreach (string name in flat.Concat(flavours.Select(f => "VO_Flavour_" + f))) SoundManager.instance.PlaySound(name);

@@ -54,9 +54,8 @@ public static class BeeCountScene
 
         Transform ready = Panel("ReadyPanel", c, gui.ShowMainPanel);
         gui.ReadyPanel = ready.gameObject;
-        // Leaving during the countdown stops it (the canvas's StopAllCoroutines) and puts it back to 5.
-        UnityEngine.Events.UnityAction stopCountDown = () => { gui.StopAllCoroutines(); gui.countDown.text = "5"; };
-        ready.Find("BackButton").GetComponent<Button>().onClick.AddListener(stopCountDown);
+        // Leaving by back during the countdown stops it (the canvas's StopAllCoroutines) and puts it back to 5.
+        ready.Find("BackButton").GetComponent<Button>().onClick.AddListener(() => { gui.StopAllCoroutines(); gui.countDown.text = "5"; });
         gui.practiceVideoPanel = Make.Inactive("PracticeVideoPanel", ready);
         gui.videoTexturePractice = Make.Add<RawImage>("PracticeVideo", gui.practiceVideoPanel.transform);
         Make.Button("PracticeVideoContinueButton", gui.practiceVideoPanel.transform, gui.PracticeVideoContinue);
@@ -66,7 +65,6 @@ public static class BeeCountScene
         // Tapping the countdown cancels it and goes back to the menu.
         Button countDownButton = Make.Button("CountDownButton", ready, gui.CancelCountingProcess);
         countDownButton.onClick.AddListener(gui.ShowMainPanel);
-        countDownButton.onClick.AddListener(stopCountDown);
         gui.countDownButton = countDownButton.gameObject;
         gui.countDown = Make.Text("CountDown", countDownButton.transform, "5");
 

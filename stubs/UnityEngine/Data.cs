@@ -138,6 +138,11 @@ namespace UnityEngine {
         static readonly Dictionary<string, Object> cache = new();
         static Resources() { Engine.OnReset += cache.Clear; }
         public static T Load<T>(string path) where T : Object => (T)Load(path, typeof(T));
+        public static T[] LoadAll<T>(string folder) where T : Object {
+            string dir = Application.dataPath + "/Resources/" + folder;
+            if (!Directory.Exists(dir)) return new T[0];
+            return Directory.GetFiles(dir).Select(f => Load<T>(folder + "/" + Path.GetFileNameWithoutExtension(f))).Where(o => o != null).ToArray();
+        }
         public static Object Load(string path, Type type) {
             string key = type.FullName + ":" + path;
             if (cache.TryGetValue(key, out var o)) return o;

@@ -13,8 +13,11 @@ public static class NativeGallery {
     static NativeGallery() { Engine.OnReset += () => NextPath = null; }
 
     public static Permission GetImageFromGallery(MediaPickCallback callback, string title = "", string mime = "image/*") {
-        Debug.Log("Gallery: " + title + " -> " + (NextPath ?? "cancelled"));
-        callback(NextPath);
+        // The picker offers only files of the asked type: with "image/png" a .jpg photo cannot be chosen.
+        string ext = Path.GetExtension(NextPath ?? "").TrimStart('.').ToLowerInvariant();
+        string path = mime == "image/*" || mime == "image/" + (ext == "jpg" ? "jpeg" : ext) ? NextPath : null;
+        Debug.Log("Gallery: " + title + " -> " + (path ?? "cancelled"));
+        callback(path);
         return Permission.Granted;
     }
 

@@ -20,6 +20,7 @@ namespace Vuforia {
 
         // The app never pauses here.
         public void RegisterOnPauseCallback(Action<bool> callback) { }
+        public void UnregisterOnPauseCallback(Action<bool> callback) { }
 
         void Start() {
             starting = false;
