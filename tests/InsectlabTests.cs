@@ -44,9 +44,8 @@ public class InsectlabTests
     public void FirstVisitPlaysTheIntroWithFreekMusicUntilContinuedAndRemembersIt()
     {
         using Session s = Menu();
-        // A second in the menu first: the start screen stops the video music twice, and the later fade-out
-        // removes whichever track of that name is there when it ends.
-        s.Run("wait 1", "click Insectenverzameling", "wait 1");
+        // Straight from the menu: the start screen's video music is still fading out, and the lab's takes it over.
+        s.Run("click Insectenverzameling", "wait 1");
         VideoPlayer video = s.Find<VideoPlayer>("PanelOnboarding/OnboardingVideo");
         Assert.True(video.isPlaying);
         Assert.True(Active("PanelOnboarding/VideoImage"));
